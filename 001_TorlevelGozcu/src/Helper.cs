@@ -18,6 +18,8 @@ namespace Torlevel.Gozcu
         [DllImport("User32.dll")]
         public static extern Int32 SendMessage(IntPtr hWnd, Int32 Msg, Int32 wParam, IntPtr lParam);
 
+        public const Int32 WM_WININICHANGE = 0x001A;
+
         
 
         /// <summary>

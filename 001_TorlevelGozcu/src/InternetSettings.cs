@@ -507,7 +507,7 @@ namespace Torlevel.Gozcu
 			try
 			{
 				lstRestrictedSites.Items.Clear();
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.IncludedUrlList);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenSites);
                 XmlNodeList XMLUrlList = xmlDoc.SelectNodes("UrlList/Url");
                 foreach (XmlNode UrlName in XMLUrlList) { lstRestrictedSites.Items.Add(UrlName.InnerText); }
 			}
@@ -521,7 +521,7 @@ namespace Torlevel.Gozcu
 			try
 			{
 				lstAllowedSites.Items.Clear();
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.EnabledUrlList);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.AllowedSites);
                 XmlNodeList XMLUrlList = xmlDoc.SelectNodes("UrlList/Url");
 			    foreach (XmlNode UrlName in XMLUrlList) { lstAllowedSites.Items.Add(UrlName.InnerText); }
 			}
@@ -534,7 +534,7 @@ namespace Torlevel.Gozcu
 			try
 			{
 				lstBlackList.Items.Clear();
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.KeywordList);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenWords);
 			    XmlNodeList XMLKeywordList = xmlDoc.SelectNodes("BlackList/Keyword");
 			    foreach (XmlNode WebBlackListKeyword in XMLKeywordList) { lstBlackList.Items.Add(WebBlackListKeyword.InnerText); }
 			}
@@ -546,7 +546,7 @@ namespace Torlevel.Gozcu
 		{
 			try
 			{
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.RedirectPage);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.RedirectionUrl);
 				txtUrl.Text = xmlDoc.SelectSingleNode("Navigate/URL").InnerText;
                 // This must come after the text is set. Setting txtUrl.Text raises TextChanged,
                 // which turns the warning icon on, so loading the saved URL would otherwise mark
@@ -572,10 +572,10 @@ namespace Torlevel.Gozcu
                 }
                 // The document is reloaded from disk rather than cached, so only the URL node
                 // changes and the rest of the file keeps what is stored.
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.RedirectPage);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.RedirectionUrl);
                 xmlDoc.SelectSingleNode("Navigate/URL").InnerText = txtUrl.Text;    
 
-                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.RedirectPage, xmlDoc);
+                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.RedirectionUrl, xmlDoc);
             }
             catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
@@ -626,7 +626,7 @@ namespace Torlevel.Gozcu
 			try                    
 			{
 				XmlDocument xmlNet = Helper.GetTorlevelForbiddenSiteUpdate();
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.IncludedUrlList);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenSites);
 				// Only entries that are not already present are appended, so existing order and
 				// entries are kept. Each check runs against the growing document, so duplicates
 				// within the download are added once.
@@ -643,7 +643,7 @@ namespace Torlevel.Gozcu
 
                 // The file is saved before the list box is reloaded, because the reload reads from
                 // disk.
-                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.IncludedUrlList, xmlDoc);
+                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.ForbiddenSites, xmlDoc);
 
                 LoadRestrictedList();
 				MessageBox.Show(Resource.Get("Message.ForbiddenSitesDownloaded"), Resource.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -658,7 +658,7 @@ namespace Torlevel.Gozcu
 		{
 			try                    
 			{
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.KeywordList);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenWords);
 				XmlDocument xmlNet = Helper.GetTorlevelForbiddenKeywordUpdate();
 
                 // The merge rule matches the site download: new keywords are appended, existing
@@ -673,7 +673,7 @@ namespace Torlevel.Gozcu
                         xmlDoc.DocumentElement.AppendChild(newSite);
                     }
                 }
-                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.KeywordList, xmlDoc);
+                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.ForbiddenWords, xmlDoc);
 
                 LoadBlackList();
 				MessageBox.Show(Resource.Get("Message.ForbiddenWordsDownloaded"), Resource.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -727,7 +727,7 @@ namespace Torlevel.Gozcu
 					words.Add(lstBlackList.SelectedItems[i].ToString()); 
 				}
 
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.KeywordList);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenWords);
                 XmlNodeList XMLKeywordList = xmlDoc.SelectNodes("BlackList/Keyword");
 				foreach(XmlNode WebBlackListKeyword in XMLKeywordList)
 				{
@@ -738,7 +738,7 @@ namespace Torlevel.Gozcu
 						xmlDoc.DocumentElement.RemoveChild(WebBlackListKeyword);
 					}
 				}
-                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.KeywordList, xmlDoc);           
+                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.ForbiddenWords, xmlDoc);           
 
 				this.LoadBlackList();
                 ToggleApplyChangesIcon(true);
@@ -768,7 +768,7 @@ namespace Torlevel.Gozcu
 					words.Add(lstAllowedSites.SelectedItems[i].ToString()); 
 				}
 
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.EnabledUrlList);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.AllowedSites);
 				XmlNodeList XMLEnabledUrlList = xmlDoc.SelectNodes("UrlList/Url");
 				foreach(XmlNode WebBlackListKeyword in XMLEnabledUrlList)
 				{
@@ -777,7 +777,7 @@ namespace Torlevel.Gozcu
 						xmlDoc.DocumentElement.RemoveChild(WebBlackListKeyword);
 					}
 				}
-                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.EnabledUrlList, xmlDoc);           
+                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.AllowedSites, xmlDoc);           
 			
 				this.LoadAllowedList();
                 ToggleApplyChangesIcon(true);
@@ -807,7 +807,7 @@ namespace Torlevel.Gozcu
 					words.Add(lstRestrictedSites.SelectedItems[i].ToString()); 
 				}
 
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.IncludedUrlList);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenSites);
 				XmlNodeList XMLUrlList = xmlDoc.SelectNodes("UrlList/Url");
 				foreach(XmlNode WebBlackListKeyword in XMLUrlList)
 				{
@@ -816,7 +816,7 @@ namespace Torlevel.Gozcu
 						xmlDoc.DocumentElement.RemoveChild(WebBlackListKeyword);
 					}
 				}
-                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.IncludedUrlList, xmlDoc);           
+                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.ForbiddenSites, xmlDoc);           
 			
 				this.LoadRestrictedList();
                 ToggleApplyChangesIcon(true);
@@ -857,7 +857,7 @@ namespace Torlevel.Gozcu
 				{
 					//collect existing keywords to skip duplicates
 					ArrayList existingKeywords = new ArrayList();
-                    XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.KeywordList);
+                    XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenWords);
 
                     XmlNodeList XMLKeywordList = xmlDoc.SelectNodes("BlackList/Keyword");
 					foreach(XmlNode WebBlackListKeyword in XMLKeywordList)
@@ -889,7 +889,7 @@ namespace Torlevel.Gozcu
 
 					objReader.Close();
                     
-                    Configuration.SaveConfigurationXmlDocument(ConfigurationFile.KeywordList, xmlDoc);
+                    Configuration.SaveConfigurationXmlDocument(ConfigurationFile.ForbiddenWords, xmlDoc);
 
 					MessageBox.Show(Resource.Get("Message.ForbiddenWordsImported"), Resource.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);                    
                     ToggleApplyChangesIcon(true);
@@ -963,12 +963,12 @@ namespace Torlevel.Gozcu
 				// The list box is updated before the save. If saving throws, the entry shows until
 				// the next reload.
 				lstAllowedSites.Items.Add(keyword);
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.EnabledUrlList);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.AllowedSites);
                 XmlNode newUrl = xmlDoc.CreateElement("Url");
                 newUrl.InnerText = keyword;
                 xmlDoc.DocumentElement.AppendChild(newUrl);
 
-                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.EnabledUrlList, xmlDoc);
+                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.AllowedSites, xmlDoc);
                 ToggleApplyChangesIcon(true);
 			}
 			catch(Exception ex)
@@ -987,13 +987,13 @@ namespace Torlevel.Gozcu
 				if(lstBlackList.Items.Contains(keyword)) return;
 				lstBlackList.Items.Add(keyword);
 
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.KeywordList);
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenWords);
 
 				XmlNode newKeyword = xmlDoc.CreateElement("Keyword");
 				newKeyword.InnerText = keyword;
 				xmlDoc.DocumentElement.AppendChild(newKeyword);
 
-                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.KeywordList, xmlDoc);
+                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.ForbiddenWords, xmlDoc);
                 ToggleApplyChangesIcon(true);
 			}
 			catch(Exception ex)
@@ -1025,12 +1025,12 @@ namespace Torlevel.Gozcu
 
 				lstRestrictedSites.Items.Add(keyword);
 
-                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.IncludedUrlList);  
+                XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenSites);  
                 XmlNode newUrl = xmlDoc.CreateElement("Url");
                 newUrl.InnerText = keyword;
                 xmlDoc.DocumentElement.AppendChild(newUrl);
 
-                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.IncludedUrlList, xmlDoc);
+                Configuration.SaveConfigurationXmlDocument(ConfigurationFile.ForbiddenSites, xmlDoc);
                 ToggleApplyChangesIcon(true);
 			}
 			catch(Exception ex)

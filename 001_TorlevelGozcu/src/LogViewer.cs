@@ -397,7 +397,7 @@ namespace Torlevel.Gozcu
 			// Clear removes rows but keeps the columns added in the constructor.
 			this.dtLogItems.Clear();
 
-			XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.LogItems);
+			XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.Logging);
 			XmlNodeList logItemsNode = null;
 			TimeSpan logDateFilter = this.GetLogDateFilterFromCombo();
 			string logType = this.GetLogTypeFromCombo();

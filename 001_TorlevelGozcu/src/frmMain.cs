@@ -355,6 +355,14 @@ namespace Torlevel.Gozcu
 
 		#region [ Ctor/Dtor ] 
 
+		public frmMain(PasswordControl passwordControlForm)
+		{
+			InitializeComponent();
+			PasswordControlForm = passwordControlForm;
+			CreateStartupObjects();
+			Localize();
+		}
+
 		/// <summary>
 		/// Clean up any resources being used.
 		/// </summary>
@@ -598,7 +606,7 @@ namespace Torlevel.Gozcu
 
 		private void btnLogs_Click(object sender, System.EventArgs e)
 		{
-			XmlDocument doc = Configuration.LoadConfigurationXmlDocument(Torlevel.Gozcu.Common.ConfigurationFile.Logs);
+			XmlDocument doc = Configuration.LoadConfigurationXmlDocument(Torlevel.Gozcu.Common.ConfigurationFile.Logging);
 			MessageBox.Show(doc.InnerXml);
 		}
 
@@ -709,6 +717,11 @@ namespace Torlevel.Gozcu
 		#endregion
 
 		#region [ Pointer stuff ] 
+		private void pictureBox1_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			mouse_pos = new Point(this.Left - Control.MousePosition.X, this.Top - Control.MousePosition.Y);
+		}
+
 		/// <summary>
 		/// The form follows the cursor while the left button is held on the title image. mouse_pos
 		/// holds the offset added to the screen position.
