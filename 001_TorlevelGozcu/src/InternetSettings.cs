@@ -1060,7 +1060,7 @@ namespace Torlevel.Gozcu
                 // The warning image is read from the images folder under the startup path each
                 // time the icon is turned on. If that file is missing, the caller's catch reports
                 // it, or the exception goes unhandled for TextChanged.
-                Image redFlag = Image.FromFile(Application.StartupPath + "\\images\\warning.gif");
+                Image redFlag = Image.FromFile(Path.Combine(Application.StartupPath, "images", "warning.gif"));
                 this.btnApplyChanges.Image = redFlag; // display a warning flag
             }
         }

@@ -402,7 +402,7 @@ namespace Torlevel.Gozcu
 		{
 			// Localize dereferences PasswordControlForm and every page, so it must run after
 			// CreateStartupObjects and after PasswordControlForm is assigned.
-			helpProvider1.HelpNamespace = string.Format(Application.StartupPath + "\\Torlevel.Gozcu.UserManual_{0}.chm", Configuration.GetLocale());
+			helpProvider1.HelpNamespace = System.IO.Path.Combine(Application.StartupPath, string.Format("Torlevel.Gozcu.UserManual_{0}.chm", Configuration.GetLocale()));
 			SetToolTips();
 
 			Localization.Localize(this);
@@ -478,13 +478,13 @@ namespace Torlevel.Gozcu
 				lblParentStatus.Text = Resource.Get("State.Active");
 				lblParentStatus.BackColor = Color.LimeGreen;
 				btnParentControlActive.Text = Resource.Get("ParentControlDeactivate");
-				btnParentControlActive.Image = Image.FromFile(Application.StartupPath + @"\images\passive.gif");
+				btnParentControlActive.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "images", "passive.gif"));
 				systemSetup.SetCheckBoxes();
 			}
 			else
 			{
 				btnParentControlActive.Text = Resource.Get("ParentControlActivate");
-				btnParentControlActive.Image = Image.FromFile(Application.StartupPath + @"\images\active.gif");
+				btnParentControlActive.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "images", "active.gif"));
 
 				lblParentStatus.Text = Resource.Get("State.Passive");
 				lblParentStatus.BackColor = Color.Red;

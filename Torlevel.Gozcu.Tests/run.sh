@@ -1,0 +1,13 @@
+#!/usr/bin/env bash
+# Builds everything and runs the tests under Mono and Xvfb, with a registry of their own.
+set -eo pipefail
+cd "$(dirname "$0")/.."
+dotnet build Torlevel.Gozcu.slnx
+packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+export MONO_IOMAP=all MONO_REGISTRY_PATH=$(mktemp -d)
+cd bin/Tests
+status=0
+xvfb-run -a -s "-screen 0 1280x1024x24" mono "$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" Torlevel.Gozcu.Tests.dll -noshadow | tee /tmp/gozcu-tests.log || status=$?
+grep -o 'Total: [0-9]*, Errors: [0-9]*, Failed: [0-9]*, Skipped: [0-9]*' /tmp/gozcu-tests.log | tail -1 |
+	awk -F'[:,] *' '{ print $2 - $6 - $8 " passed, " $6 + $4 " failed" }'
+exit $status
