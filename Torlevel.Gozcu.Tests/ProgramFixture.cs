@@ -39,9 +39,12 @@ namespace Torlevel.Gozcu.Tests
 			return owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(owner, args);
 		}
 
+		/// <summary>
+		/// Raises the button's Click as a press does, also on a window the test keeps hidden.
+		/// </summary>
 		public static void Click(object owner, string button)
 		{
-			Field<Button>(owner, button).PerformClick();
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Field<Button>(owner, button), new object[] { EventArgs.Empty });
 		}
 	}
 
@@ -89,7 +92,8 @@ namespace Torlevel.Gozcu.Tests
 			answers.Enqueue(delegate(Form form)
 			{
 				if (!(form is T)) return false;
-				action((T)form);
+				// Run after the tick returns, so a message box the action opens gets its own turn.
+				form.BeginInvoke((MethodInvoker)delegate { action((T)form); });
 				return true;
 			});
 			return this;

@@ -84,9 +84,16 @@ namespace Torlevel.Gozcu
 				Hashtable running = ReadProcesses();
 				foreach (DictionaryEntry entry in running)
 				{
-					if (!knownProcesses.ContainsKey(entry.Key) && started != null)
+					try
 					{
-						started(this, new StartedEventArgs(GetProcessFileName((Process)entry.Value)));
+						if (!knownProcesses.ContainsKey(entry.Key) && started != null)
+						{
+							started(this, new StartedEventArgs(GetProcessFileName((Process)entry.Value)));
+						}
+					}
+					catch
+					{
+						// The process ended while it was read; a failing handler must not end the watch.
 					}
 				}
 				knownProcesses = running;

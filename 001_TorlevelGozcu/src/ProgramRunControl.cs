@@ -324,7 +324,7 @@ namespace Torlevel.Gozcu
 		{
 			// The folder icon has to be image 0, because folder nodes and the root use ImageIndex
 			// 0.
-			System.Drawing.Image img = System.Drawing.Image.FromFile(Application.StartupPath + "\\images\\FOLDER.ICO");
+			System.Drawing.Image img = System.Drawing.Image.FromFile(Path.Combine(Application.StartupPath, "images", "FOLDER.ICO"));
 			this.treeViewImageList.Images.Add(img);
 			this.treeView1.ImageList = this.treeViewImageList;
 
@@ -334,7 +334,8 @@ namespace Torlevel.Gozcu
 
 			string Programs = Environment.GetFolderPath(Environment.SpecialFolder.Programs);
 
-			FileAndDirSearch(Programs,tnAll);
+			if(Programs!=string.Empty)
+				FileAndDirSearch(Programs,tnAll);
 
 			// The common Start menu folder comes from the HKLM Shell Folders key. The path is
 			// empty when the value is absent, and that folder is then skipped.
@@ -398,7 +399,7 @@ namespace Torlevel.Gozcu
 					// Shortcuts that launch explorer.exe are left out of the list.
 					if(target.TargetPath.IndexOf("explorer.exe")<=-1)
 					{
-						strFileName = strFile.Substring(strFile.LastIndexOf("\\")+1);
+						strFileName = Path.GetFileName(strFile);
 						// This drops ".lnk" (four characters), e.g. "Notepad.lnk" becomes
 						// "Notepad".
 						strleFileName = strFileName.Substring(0,strFileName.Length-4);
@@ -427,7 +428,7 @@ namespace Torlevel.Gozcu
 				{
 					if(strDir.IndexOf("Torlevel")==-1)
 					{
-						strDirectory = strDir.Substring(strDir.LastIndexOf("\\") + 1);
+						strDirectory = Path.GetFileName(strDir);
 
 						// A folder that exists in both the per-user and the common Start menu is
 						// merged into a single node.
@@ -454,7 +455,7 @@ namespace Torlevel.Gozcu
 								ShortcutInfo target = GetShortcutInfo(strFile);
 								if(target.TargetPath.IndexOf("explorer.exe")<=-1)
 								{
-									strFileName = strFile.Substring(strFile.LastIndexOf("\\")+1);
+									strFileName = Path.GetFileName(strFile);
 									strleFileName = strFileName.Substring(0,strFileName.Length-4);
 
 									// A shortcut with the same name in both places reuses one

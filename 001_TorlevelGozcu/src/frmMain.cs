@@ -406,6 +406,8 @@ namespace Torlevel.Gozcu
 			SetToolTips();
 
 			Localization.Localize(this);
+			// The status label and button show the state, not their resource texts.
+			SetStatus();
 
 			PasswordControlForm.Localize();
 

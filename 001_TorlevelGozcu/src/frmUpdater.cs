@@ -287,10 +287,11 @@ namespace Torlevel.Gozcu
 
 		/// <summary>
 		/// Raised by the updater, possibly off the UI thread; the progress bars are set here
-		/// without marshalling.
+		/// after marshalling onto the UI thread (Mono crashes painting bars set from another thread).
 		/// </summary>
 		private void updater_DownloadProgress(object sender, DownloadProgressEventArgs e)
 		{
+			if(InvokeRequired) { if(IsHandleCreated) Invoke(new DownloadProgressEventHandler(updater_DownloadProgress), new object[] {sender, e}); return; }
 			// Cancelling closes the form but still falls through to the progress update below.
 			if(cancel)
 			{
@@ -307,6 +308,7 @@ namespace Torlevel.Gozcu
 
 		private void updater_DownloadError(object sender, ManifestErrorEventArgs e)
 		{
+			if(InvokeRequired) { if(IsHandleCreated) Invoke(new DownloadErrorEventHandler(updater_DownloadError), new object[] {sender, e}); return; }
 			MessageBox.Show(Resource.Get("Message.UpdaterDownloadError") , Resource.MessageBoxTitle ,MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			btnCheckForUpdates.Enabled = true;
 			pgbDownloadBytes.Value =0;
@@ -315,6 +317,7 @@ namespace Torlevel.Gozcu
 
 		private void updater_DownloadCompleted(object sender, ManifestEventArgs e)
 		{
+			if(InvokeRequired) { if(IsHandleCreated) Invoke(new DownloadCompletedEventHandler(updater_DownloadCompleted), new object[] {sender, e}); return; }
 			// Each completed manifest fills both bars, even when more manifests are still
 			// downloading.
 			pgbDownloadBytes.Value =100;

@@ -13,6 +13,7 @@ namespace Microsoft.ApplicationBlocks.Updater
 	using System.IO;
 	using System.Net;
 	using System.Reflection;
+	using System.Runtime.CompilerServices;
 	using System.Threading;
 	using System.Xml;
 
@@ -86,6 +87,8 @@ namespace Microsoft.ApplicationBlocks.Updater
 			this.application = application;
 		}
 
+		// Not inlined, so that the calling assembly is the program's and not its caller's.
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static ApplicationUpdaterManager GetUpdater()
 		{
 			return new ApplicationUpdaterManager(Assembly.GetCallingAssembly());
