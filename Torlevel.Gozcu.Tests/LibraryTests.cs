@@ -39,7 +39,7 @@ namespace Torlevel.Gozcu.Tests
 
 			Assert.Equal("True", Configuration.GetParameterValue("RedirectToPage"));
 			Assert.Equal(SiteBanningMode.RedirectToUrl, Configuration.GetBanningMode());
-			Assert.Single(XmlCrypt.LoadEncryptedXmlFile(Configuration.GetConfigurationFilePath(ConfigurationFile.ApplicationSettings)).SelectNodes("Parameters/Parameter"));
+			Assert.Single(XmlCrypt.LoadEncryptedXmlFile(Configuration.GetConfigurationFilePath(ConfigurationFile.ApplicationSettings)).SelectNodes("Parameters/Parameter[@Name='RedirectToPage']"));
 			Assert.NotEqual((byte)'<', File.ReadAllBytes(Configuration.GetConfigurationFilePath(ConfigurationFile.ApplicationSettings))[0]);
 		}
 

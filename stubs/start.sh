@@ -18,7 +18,15 @@ export PATH="$bin/stubs:$PATH"
 export MONO_IOMAP=all
 export MONO_HELP_VIEWER="${MONO_HELP_VIEWER:-xchm}"
 
-# >>> vendor-server stand-in: the lead starts it here and exports http_proxy=http://127.0.0.1:PORT <<<
+# The vendor's services (stubs/VendorServer: word and site lists, world time, updates) from stubs/VendorServer/data,
+# on a free loopback port; every web request of the program goes to it through http_proxy.
+vendor_log=$(mktemp)
+mono "$bin/VendorServer.exe" 0 "$root/stubs/VendorServer/data" >"$vendor_log" &
+vendor_pid=$!
+trap 'kill $vendor_pid; rm -f "$vendor_log"' EXIT
+trap 'exit 130' INT TERM
+until grep -q listening "$vendor_log"; do kill -0 $vendor_pid; sleep 0.2; done
+export http_proxy="http://127.0.0.1:$(sed -n 's/.*127\.0\.0\.1:\([0-9]*\) .*/\1/p' "$vendor_log")"
 
 # Run through a copy of mono named after the program, so that a second start sees the first by its name
 # (Helper.IsApplicationRunning: Process.GetProcessesByName("Torlevel.Gozcu")).

@@ -711,6 +711,7 @@ namespace Torlevel.Gozcu
 			//subscribe to the event
 			oform.KeywordAdded += new InputBlackListForm.KeywordAddedEvent(formBW_KeywordAdded);
 			oform.ShowDialog();
+			oform.Dispose();
 		}
 
 		private void btnRemoveKeywords_Click(object sender, System.EventArgs e) 
@@ -754,6 +755,7 @@ namespace Torlevel.Gozcu
 			InputBlackListForm oform = new InputBlackListForm(InputBlackListForm.InputType.AllowedSites);
 			oform.AllowedSitesAdded += new InputBlackListForm.AllowedSitesAddedEvent(formBW_AllowedSitesAdded);
 			oform.ShowDialog();
+			oform.Dispose();
 		}
 
 		private void btnRemoveEnabledSites_Click(object sender, System.EventArgs e) 
@@ -793,6 +795,7 @@ namespace Torlevel.Gozcu
 			InputBlackListForm oform = new InputBlackListForm(InputBlackListForm.InputType.RestrictedSites);
 			oform.RestrictedSitesAdded += new InputBlackListForm.RestrictedSitesAddedEvent(formBW_RestrictedSitesAdded);
 			oform.ShowDialog();
+			oform.Dispose();
 		}
 
 		private void btnRemoveRestrictedSites_Click(object sender, System.EventArgs e) 
@@ -831,10 +834,12 @@ namespace Torlevel.Gozcu
 			// Both radio buttons raise their handler on uncheck as well. The Checked test makes
 			// sure only the newly selected one writes the value.
 			if(rdbRedirectPageNew.Checked) Configuration.SetParameterValue("RedirectToPage", "True");
+			ToggleApplyChangesIcon(true);
 		}
 		private void rdNativeError_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if(rdbNativeErrorNew.Checked) Configuration.SetParameterValue("RedirectToPage", "False");
+			ToggleApplyChangesIcon(true);
 		}
 
 		/// <summary>
@@ -846,6 +851,7 @@ namespace Torlevel.Gozcu
 			// In allowed-sites-only mode the forbidden lists do not apply, so their panel is
 			// hidden.
 			pnlOnlyAllowed.Visible = !chkEnabledUrls.Checked;
+			ToggleApplyChangesIcon(true);
 		}
 
 		private void btnImport_Click(object sender, System.EventArgs e)
@@ -884,6 +890,7 @@ namespace Torlevel.Gozcu
 							// Items are appended to the list box directly instead of reloading it,
 							// so the view matches the document saved below.
 							lstBlackList.Items.Add(sLine);
+							existingKeywords.Add(sLine);
 						}
 					}
 

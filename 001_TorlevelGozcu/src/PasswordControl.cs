@@ -369,6 +369,8 @@ namespace Torlevel.Gozcu
 			//do not show from password but main page
 			runMode=RunMode.Opening;
 			MainForm=new frmMain(this);
+			MainForm.MainFormMinimized+=new frmMain.MainFormMinimizedEvent(MainForm_MainFormMinimized);
+			MainForm.GozcuStateChanged+=new frmMain.GozcuStateChangedEvent(MainForm_GozcuStateChanged);
 			if (!Helper.IsPasswordSet())
 			{
 				EnterNewPassword();
@@ -554,8 +556,6 @@ namespace Torlevel.Gozcu
 			{
 				MainForm=new frmMain(this);
 			}
-			MainForm.MainFormMinimized+=new frmMain.MainFormMinimizedEvent(MainForm_MainFormMinimized);
-			MainForm.GozcuStateChanged+=new frmMain.GozcuStateChangedEvent(MainForm_GozcuStateChanged);
 			MainForm.Show();
 			MainForm.WindowState=FormWindowState.Normal;
 			MainForm.Refresh();

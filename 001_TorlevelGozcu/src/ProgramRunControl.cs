@@ -498,6 +498,7 @@ namespace Torlevel.Gozcu
 			isEventEnabled = false;
 			treeView1.Nodes.Clear();
 			SetStartupParameters();
+			isEventEnabled = true;
 		}
 
 		private void btnSave_Click(object sender, System.EventArgs e)

@@ -78,11 +78,8 @@ namespace Torlevel.Gozcu
 
 			cboLanguage.SelectedIndex = 0;
 
-			// Without the key or value, LocaleValue is empty and no item matches, so the default
-			// stays selected.
-			RegistryKey rg1 = Registry.CurrentUser.OpenSubKey("Software\\Torlevel", false);
-			object localeObject = (rg1 != null) ? rg1.GetValue("Torlevel.Gozcu.Locale") : null;
-			string LocaleValue = (localeObject != null) ? localeObject.ToString() : string.Empty;
+			// The locale the program runs in (en-US while none is saved) is the one shown.
+			string LocaleValue = Common.Configuration.GetLocale();
 
 			for (int i = 0; i < cboLanguage.Items.Count; i++)
 			{

@@ -361,6 +361,8 @@ namespace Torlevel.Gozcu
 			PasswordControlForm = passwordControlForm;
 			CreateStartupObjects();
 			Localize();
+			// Localize gives the status label and button their resource texts; the state replaces them.
+			SetStatus();
 		}
 
 		/// <summary>
@@ -406,8 +408,6 @@ namespace Torlevel.Gozcu
 			SetToolTips();
 
 			Localization.Localize(this);
-			// The status label and button show the state, not their resource texts.
-			SetStatus();
 
 			PasswordControlForm.Localize();
 
@@ -638,20 +638,29 @@ namespace Torlevel.Gozcu
 		{
 			if (WindowState == FormWindowState.Minimized)
 			{
-				if (internetSettings.IsSettingsDirty)
-				{
-					internetSettings.ApplyChanges();
-				}
-
-				if (MainFormMinimized != null)
-				{
-					MainFormMinimized();
-				}
-
-				// Hide runs after the MainFormMinimized subscribers, so they see the form while it
-				// is still visible.
-				this.Hide();
+				HideToTray();
 			}
+		}
+
+		/// <summary>
+		/// The minimize and close boxes call this directly: under X without a window manager a
+		/// minimized WindowState never takes effect and no Resize comes.
+		/// </summary>
+		private void HideToTray()
+		{
+			if (internetSettings.IsSettingsDirty)
+			{
+				internetSettings.ApplyChanges();
+			}
+
+			if (MainFormMinimized != null)
+			{
+				MainFormMinimized();
+			}
+
+			// Hide runs after the MainFormMinimized subscribers, so they see the form while it
+			// is still visible.
+			this.Hide();
 		}
 
 		protected override void WndProc(ref Message m)
@@ -671,15 +680,15 @@ namespace Torlevel.Gozcu
 		}
 
 		/// <summary>
-		/// Closing is cancelled unless a session end was signalled, so the close box only minimizes
-		/// the window, and the Resize handler then hides it.
+		/// Closing is cancelled unless a session end was signalled, so the close box hides the window
+		/// to the tray as the minimize box does.
 		/// </summary>
 		private void frmMain_Closing(object sender, CancelEventArgs e)
 		{
 			if (!isSystemShuttingDown)
 			{
 				e.Cancel = true;
-				this.WindowState = FormWindowState.Minimized;
+				HideToTray();
 			}
 
 		}
@@ -741,7 +750,7 @@ namespace Torlevel.Gozcu
 
 		private void pictureBox3_Click(object sender, System.EventArgs e)
 		{
-			this.WindowState = FormWindowState.Minimized;
+			HideToTray();
 		}
 		private void btnTimeLimit_Click(object sender, System.EventArgs e)
 		{
