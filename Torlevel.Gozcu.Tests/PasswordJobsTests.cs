@@ -122,13 +122,16 @@ namespace Torlevel.Gozcu.Tests
 			StorePassword("secret", "Pet?", "Cat");
 			PasswordControl control = new PasswordControl();
 			Call(control, "PasswordControl_Load", control, EventArgs.Empty);
-			RegistryKey system = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\System");
-			Assert.Equal(1, system.GetValue("DisableTaskMgr"));
+			Assert.Equal(1, Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\System").GetValue("DisableTaskMgr"));
 
 			Call(control, "mnExit_Click", control, EventArgs.Empty);
 			Fill(control, "txtPassword", "secret");
 			Click(control, "btnOK");
 			Assert.Equal(0, Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\System").GetValue("DisableTaskMgr"));
+			Assert.True(control.IsDisposed);
+			// Exit also ends the next message loop; let that be a loop of the test's own.
+			using (new Dialogs().On<Form>(form => form.Close()))
+				new Form().ShowDialog();
 		}
 	}
 }

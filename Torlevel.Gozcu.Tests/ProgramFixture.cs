@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
@@ -22,6 +23,9 @@ namespace Torlevel.Gozcu.Tests
 
 		protected ProgramTest()
 		{
+			// Windows an earlier test left open would take part in this test's Application.Exit.
+			foreach (Form form in new List<Form>(Application.OpenForms.Cast<Form>()))
+				form.Dispose();
 			typeof(Torlevel.Gozcu.Common.Resource).GetField("manager", BindingFlags.NonPublic | BindingFlags.Static)
 				.SetValue(null, new ResourceManager("Torlevel.Gozcu.Resources.GozcuResources", typeof(PasswordControl).Assembly));
 			foreach (string file in Directory.GetFiles(ShippedData))

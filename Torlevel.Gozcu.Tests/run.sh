@@ -15,7 +15,10 @@ cd bin/Tests
 cp "$packages"/xunit.runner.console/2.9.3/tools/net472/*.dll "$packages"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe .
 cp Torlevel.Gozcu.Tests.dll.config xunit.console.exe.config
 status=0
-xvfb-run -a -s "-screen 0 1280x1024x24" mono xunit.console.exe Torlevel.Gozcu.Tests.dll -noshadow -appdomains denied | tee $HOME/tests.log || status=$?
+xvfb-run -a -s "-screen 0 1280x1024x24" mono xunit.console.exe Torlevel.Gozcu.Tests.dll -noshadow -appdomains denied "$@" > $HOME/tests.log 2>&1 || status=$?
+# A browser stand-in a test left open must not outlive the run.
+pkill -f "$(dirname "$PWD")/stubs/iexplore.exe" || true
+cat $HOME/tests.log
 grep -o 'Total: [0-9]*, Errors: [0-9]*, Failed: [0-9]*, Skipped: [0-9]*' $HOME/tests.log | tail -1 |
 	awk -F'[:,] *' '{ print $2 - $6 - $8 " passed, " $6 + $4 " failed" }'
 exit $status

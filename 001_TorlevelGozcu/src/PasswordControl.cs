@@ -495,7 +495,10 @@ namespace Torlevel.Gozcu
 								Helper.ShowHideTaskManager(false);
 								Helper.ChangeBOHPolicy(false);
 								notifyIconControl.Visible=false;
-								
+								// Application.Exit asks every form to close; both forms refuse unless the
+								// session ends, so the main form goes first and this one lets itself close.
+								isSystemShuttingDown=true;
+								MainForm.Dispose();
 								Application.Exit();
 							}
 							

@@ -288,10 +288,11 @@ namespace Torlevel.Gozcu
 		/// <summary>
 		/// Raised by the updater, possibly off the UI thread; the progress bars are set here
 		/// after marshalling onto the UI thread (Mono crashes painting bars set from another thread).
+		/// A closed window still subscribed to the shared updater ignores the download events.
 		/// </summary>
 		private void updater_DownloadProgress(object sender, DownloadProgressEventArgs e)
 		{
-			if(InvokeRequired) { if(IsHandleCreated) Invoke(new DownloadProgressEventHandler(updater_DownloadProgress), new object[] {sender, e}); return; }
+			if(InvokeRequired || !IsHandleCreated) { if(IsHandleCreated) Invoke(new DownloadProgressEventHandler(updater_DownloadProgress), new object[] {sender, e}); return; }
 			// Cancelling closes the form but still falls through to the progress update below.
 			if(cancel)
 			{
@@ -308,7 +309,7 @@ namespace Torlevel.Gozcu
 
 		private void updater_DownloadError(object sender, ManifestErrorEventArgs e)
 		{
-			if(InvokeRequired) { if(IsHandleCreated) Invoke(new DownloadErrorEventHandler(updater_DownloadError), new object[] {sender, e}); return; }
+			if(InvokeRequired || !IsHandleCreated) { if(IsHandleCreated) Invoke(new DownloadErrorEventHandler(updater_DownloadError), new object[] {sender, e}); return; }
 			MessageBox.Show(Resource.Get("Message.UpdaterDownloadError") , Resource.MessageBoxTitle ,MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			btnCheckForUpdates.Enabled = true;
 			pgbDownloadBytes.Value =0;
@@ -317,7 +318,7 @@ namespace Torlevel.Gozcu
 
 		private void updater_DownloadCompleted(object sender, ManifestEventArgs e)
 		{
-			if(InvokeRequired) { if(IsHandleCreated) Invoke(new DownloadCompletedEventHandler(updater_DownloadCompleted), new object[] {sender, e}); return; }
+			if(InvokeRequired || !IsHandleCreated) { if(IsHandleCreated) Invoke(new DownloadCompletedEventHandler(updater_DownloadCompleted), new object[] {sender, e}); return; }
 			// Each completed manifest fills both bars, even when more manifests are still
 			// downloading.
 			pgbDownloadBytes.Value =100;
