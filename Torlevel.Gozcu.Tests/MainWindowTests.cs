@@ -20,13 +20,6 @@ namespace Torlevel.Gozcu.Tests
 	/// </summary>
 	public class MainWindowTests : ProgramTest
 	{
-		static PasswordControl Start()
-		{
-			PasswordControl control = new PasswordControl();
-			Call(control, "PasswordControl_Load", control, EventArgs.Empty);
-			return control;
-		}
-
 		static Color Pixel(Image image)
 		{
 			return ((Bitmap)image).GetPixel(image.Width / 2, image.Height / 2);
@@ -42,12 +35,12 @@ namespace Torlevel.Gozcu.Tests
 		public void ActivateAndDeactivateFlipTheFlagStatusButtonAndTrayIconAndSurviveARestart()
 		{
 			PasswordJobsTests.StorePassword("secret", "Pet?", "Cat");
-			PasswordControl control = Start();
+			PasswordControl control = StartPasswordControl();
 			foreach (bool active in new[] { true, false })
 			{
 				Click(Field<frmMain>(control, "MainForm"), "btnParentControlActive");
 				Assert.Equal(active.ToString(), Configuration.GetParameterValue("GozcuAktif"));
-				foreach (PasswordControl shown in new[] { control, Start() })
+				foreach (PasswordControl shown in new[] { control, StartPasswordControl() })
 				{
 					frmMain main = Field<frmMain>(shown, "MainForm");
 					Label status = Field<Label>(main, "lblParentStatus");

@@ -27,16 +27,6 @@ namespace Torlevel.Gozcu.Tests
 			Field<TextBox>(form, field).Text = text;
 		}
 
-		static void WaitFor(Dialogs dialogs)
-		{
-			for (int i = 0; i < 200 && dialogs.Pending > 0; i++)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(25);
-			}
-			Assert.Equal(0, dialogs.Pending);
-		}
-
 		[Fact]
 		public void FirstStartDefinesThePasswordAndOpensTheMainWindow()
 		{
@@ -48,8 +38,7 @@ namespace Torlevel.Gozcu.Tests
 					.Answer(DialogResult.OK)
 					.On<PasswordManager>(f => { Fill(f, "txtPasswordReminderQuestion", "Pet?"); Fill(f, "txtPasswordReminderAnswer", "Cat"); Click(f, "btnOK"); })
 					.Answer(DialogResult.OK);
-				PasswordControl control = new PasswordControl();
-				Call(control, "PasswordControl_Load", control, EventArgs.Empty);
+				PasswordControl control = StartPasswordControl();
 
 				Assert.Equal(new[] { Resource.Get("Message.PasswordsDontMatch"), Resource.Get("Message.PasswordReminderEmpty"), Resource.Get("Message.NewPasswordCreated") }, dialogs.Messages);
 				Assert.True(Helper.IsPasswordSet());
@@ -61,8 +50,7 @@ namespace Torlevel.Gozcu.Tests
 		public void LoginRefusesEmptyAndWrongPasswordsAndOpensTheMainWindow()
 		{
 			StorePassword("secret", "Pet?", "Cat");
-			PasswordControl control = new PasswordControl();
-			Call(control, "PasswordControl_Load", control, EventArgs.Empty);
+			PasswordControl control = StartPasswordControl();
 			using (Dialogs dialogs = new Dialogs().Answer(DialogResult.OK).Answer(DialogResult.OK))
 			{
 				Click(control, "btnOK");
@@ -120,8 +108,7 @@ namespace Torlevel.Gozcu.Tests
 		public void ExitAfterThePasswordGivesTaskManagerBack()
 		{
 			StorePassword("secret", "Pet?", "Cat");
-			PasswordControl control = new PasswordControl();
-			Call(control, "PasswordControl_Load", control, EventArgs.Empty);
+			PasswordControl control = StartPasswordControl();
 			Assert.Equal(1, Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\System").GetValue("DisableTaskMgr"));
 
 			Call(control, "mnExit_Click", control, EventArgs.Empty);

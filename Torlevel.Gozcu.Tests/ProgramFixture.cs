@@ -33,6 +33,16 @@ namespace Torlevel.Gozcu.Tests
 			File.Delete(Path.Combine(ProgramFolder, "Torlevel.mdb"));
 		}
 
+		/// <summary>
+		/// Builds the password form and loads it as the program's start does.
+		/// </summary>
+		public static PasswordControl StartPasswordControl()
+		{
+			PasswordControl control = new PasswordControl();
+			Call(control, "PasswordControl_Load", control, EventArgs.Empty);
+			return control;
+		}
+
 		public static T Field<T>(object owner, string name)
 		{
 			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(owner);
