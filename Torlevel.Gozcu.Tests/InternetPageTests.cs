@@ -76,14 +76,16 @@ namespace Torlevel.Gozcu.Tests
 			frmMain main = new frmMain(new PasswordControl());
 			InternetSettings page = Field<InternetSettings>(main, "internetSettings");
 			Assert.False(page.IsSettingsDirty);
+			// The first start shows the mode in effect.
+			Assert.True(Field<RadioButton>(page, "rdbNativeErrorNew").Checked);
 			Field<CheckBox>(page, "chkEnabledUrls").Checked = true;
-			Assert.True(page.IsSettingsDirty);
 			Assert.False(Field<Panel>(page, "pnlOnlyAllowed").Visible);
 			Field<RadioButton>(page, "rdbRedirectPageNew").Checked = true;
 			Assert.Equal(SiteBanningMode.RedirectToUrl, Configuration.GetBanningMode());
 			Field<RadioButton>(page, "rdbNativeErrorNew").Checked = true;
 			Assert.Equal(SiteBanningMode.ShowErrorPage, Configuration.GetBanningMode());
 			Field<TextBox>(page, "txtUrl").Text = "http://safe.example/";
+			Assert.True(page.IsSettingsDirty);
 			Assert.NotEqual("http://safe.example/", Configuration.GetRedirectUrl());
 
 			Process browser = Process.Start("iexplore.exe", "http://www.site.example/");

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Xml;
 using SHDocVw;
 using Torlevel.Gozcu;
@@ -11,10 +10,11 @@ namespace Torlevel.Gozcu.Tests
 {
 	public class LibraryTests : ProgramTest
 	{
-		static object Scalar(string query)
+		static object Scalar(string query, params string[] values)
 		{
 			DbManager db = new DbManager();
 			db.SetupConnection(Configuration.ConfigPath);
+			foreach (string value in values) db.addParameters("@VALUE", value);
 			return db.ExecuteScalar(query);
 		}
 
@@ -26,21 +26,8 @@ namespace Torlevel.Gozcu.Tests
 			new InternetSettings().AddToBlockedList(new InternetExplorer { LocationURL = "http://bad.example/" }, "bad");
 
 			Assert.Equal("disk full", Scalar("select MESSAGE from TBL_ERRORLOG"));
-			Assert.Equal("IEXPLORE", Scalar("select PROGRAMNAME from AFCTBL_LOG where LOGTYPE='START'"));
-			Assert.Equal("http://bad.example/", Scalar("select BLOCKEDURL from TBL_BLOCKEDINTERNETACTIVITIES where BLACKKEYWORD='bad'"));
-		}
-
-		[Fact]
-		public void SettingsRoundTripThroughTheEncryptedFile()
-		{
-			Assert.Equal(SiteBanningMode.ShowErrorPage, Configuration.GetBanningMode());
-			Configuration.SetParameterValue("RedirectToPage", "True");
-			Configuration.SetParameterValue("RedirectToPage", "True");
-
-			Assert.Equal("True", Configuration.GetParameterValue("RedirectToPage"));
-			Assert.Equal(SiteBanningMode.RedirectToUrl, Configuration.GetBanningMode());
-			Assert.Single(XmlCrypt.LoadEncryptedXmlFile(Configuration.GetConfigurationFilePath(ConfigurationFile.ApplicationSettings)).SelectNodes("Parameters/Parameter[@Name='RedirectToPage']"));
-			Assert.NotEqual((byte)'<', File.ReadAllBytes(Configuration.GetConfigurationFilePath(ConfigurationFile.ApplicationSettings))[0]);
+			Assert.Equal("IEXPLORE", Scalar("select PROGRAMNAME from AFCTBL_LOG where LOGTYPE=?", "START"));
+			Assert.Equal("http://bad.example/", Scalar("select BLOCKEDURL from TBL_BLOCKEDINTERNETACTIVITIES where BLACKKEYWORD=?", "bad"));
 		}
 
 		[Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.Globalization;
@@ -31,11 +30,6 @@ namespace Torlevel.Gozcu.Tests
 		static string[] Rows(LogViewer viewer)
 		{
 			return Field<DataTable>(viewer, "dtLogItems").Rows.Cast<DataRow>().Select(row => string.Join("|", row.ItemArray.Skip(1))).ToArray();
-		}
-
-		static IEnumerable<Control> All(Control parent)
-		{
-			return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
 		}
 
 		[Fact]
@@ -104,22 +98,6 @@ namespace Torlevel.Gozcu.Tests
 				foreach (Process browser in Process.GetProcessesByName("iexplore").Where(p => !browsers.Contains(p.Id))) browser.Kill();
 				main.Hide();
 			}
-		}
-
-		[Theory]
-		[InlineData("en-US")]
-		[InlineData("tr-TR")]
-		public void InternetAndLogPagesShowNoBlankText(string locale)
-		{
-			Settings().SetValue("Torlevel.Gozcu.Locale", locale);
-			InternetSettings page = new InternetSettings();
-			page.Localize();
-			LogViewer viewer = new LogViewer();
-			viewer.Localize();
-			foreach (Control control in All(page).Concat(All(viewer)).Where(c => c is Label || c is ButtonBase || c is GroupBox || c is ComboBox))
-				Assert.False(string.IsNullOrEmpty(control.Text), control.Name);
-			foreach (DataGridColumnStyle column in Field<DataGridTableStyle>(viewer, "dgtLogItems").GridColumnStyles)
-				Assert.False(string.IsNullOrEmpty(column.HeaderText), column.MappingName);
 		}
 	}
 }

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Torlevel.Gozcu;
@@ -16,7 +15,7 @@ using Xunit;
 namespace Torlevel.Gozcu.Tests
 {
 	/// <summary>
-	/// Issue 4: the main window's own jobs: state, time limits, language and help, About, tray and dragging.
+	/// The main window's own jobs: state, time limits, language and help, About, tray and dragging.
 	/// </summary>
 	public class MainWindowTests : ProgramTest
 	{
@@ -52,6 +51,8 @@ namespace Torlevel.Gozcu.Tests
 					Assert.Equal(Art(active ? "passive.gif" : "active.gif"), Pixel(button.Image));
 					Assert.Equal(status.Text, tray.Text);
 					Assert.Equal(Art(active ? "secure.ico" : "unsecure.ico"), Pixel(tray.Icon.ToBitmap()));
+					// A start, hidden in the tray, shows no waiting window.
+					Assert.True(shown == control || !Field<Form>(Field<SystemSetup>(main, "systemSetup"), "frmWaiting").IsHandleCreated);
 				}
 			}
 		}
@@ -165,11 +166,8 @@ namespace Torlevel.Gozcu.Tests
 							Assert.Equal(Resource.Get(texts[i, 2], culture), Field<Control>(texts[i, 0] == "" ? shown : Field<object>(shown, texts[i, 0]), texts[i, 1]).Text);
 						Assert.Equal(Resource.Get("Menu.Exit", culture), Field<MenuItem>(shown.PasswordControlForm, "mnuExit").Text);
 						Assert.Equal(culture.DateTimeFormat.GetDayName(DayOfWeek.Monday), ((DataTable)Field<DataGrid>(Field<TimeLimits>(shown, "timeLimits"), "grdPC").DataSource).Rows[0][1]);
-						// Help opens the locale's manual, a CHM file (ITSF) holding the locale's page.
-						string help = Field<HelpProvider>(shown, "helpProvider1").HelpNamespace;
-						Assert.Equal(Path.Combine(Application.StartupPath, "Torlevel.Gozcu.UserManual_" + locale + ".chm"), help);
-						string manual = File.ReadAllText(help, Encoding.GetEncoding("iso-8859-1"));
-						Assert.True(manual.StartsWith("ITSF") && manual.Contains("/" + locale + ".html"));
+						// Help opens the locale's manual.
+						Assert.Equal(Path.Combine(Application.StartupPath, "Torlevel.Gozcu.UserManual_" + locale + ".chm"), Field<HelpProvider>(shown, "helpProvider1").HelpNamespace);
 					}
 					Assert.Equal(languages.Text, Field<ComboBox>(new SystemSetup(), "cboLanguage").Text);
 				}

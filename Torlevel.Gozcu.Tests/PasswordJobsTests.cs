@@ -105,16 +105,18 @@ namespace Torlevel.Gozcu.Tests
 		}
 
 		[Fact]
-		public void ExitAfterThePasswordGivesTaskManagerBack()
+		public void ExitAfterThePasswordGivesTaskManagerAndBrowserExtensionsBack()
 		{
 			StorePassword("secret", "Pet?", "Cat");
 			PasswordControl control = StartPasswordControl();
-			Assert.Equal(1, Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\System").GetValue("DisableTaskMgr"));
+			Func<object[]> policies = () => new[] { Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\System").GetValue("DisableTaskMgr"),
+				Registry.CurrentUser.OpenSubKey(@"Software\Policies\Microsoft\Internet Explorer\Restrictions").GetValue("NoExtensionManagement") };
+			Assert.Equal(new object[] { 1, 1 }, policies());
 
 			Call(control, "mnExit_Click", control, EventArgs.Empty);
 			Fill(control, "txtPassword", "secret");
 			Click(control, "btnOK");
-			Assert.Equal(0, Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\System").GetValue("DisableTaskMgr"));
+			Assert.Equal(new object[] { 0, 0 }, policies());
 			Assert.True(control.IsDisposed);
 			// Exit also ends the next message loop; let that be a loop of the test's own.
 			using (new Dialogs().On<Form>(form => form.Close()))

@@ -59,7 +59,7 @@ namespace Torlevel.Gozcu.Tests
 	}
 
 	/// <summary>
-	/// Issue 6: the jobs that reach the vendor's servers (word and site lists, world time, updates).
+	/// The jobs that reach the vendor's servers (word and site lists, world time, updates).
 	/// </summary>
 	public class VendorServerTests : ProgramTest, IClassFixture<VendorServer>
 	{
@@ -148,31 +148,42 @@ namespace Torlevel.Gozcu.Tests
 			// Each progress event finds the bars as the form left them after the one before.
 			List<int[]> bars = new List<int[]>();
 			DownloadProgressEventHandler progress = delegate { bars.Add(new[] { Field<ProgressBar>(form, "pgbDownloadBytes").Value, Field<ProgressBar>(form, "pgbDownloadFiles").Value }); };
-			Func<string, string[], DialogResult[], Func<bool>, string[]> check = delegate(string version, string[] names, DialogResult[] answers, Func<bool> done)
+			// Each check clicks Check for updates as often as asked, then Cancel, which closes the window once the
+			// download has ended; while open, the window holds each of the shared updater's six events once.
+			string[] events = { "DownloadStarted", "DownloadProgress", "DownloadError", "DownloadCompleted", "ActivationError", "ActivationInitializationAborted" };
+			Func<int> subscriptions = () => events.Sum(name => Field<Delegate>(PasswordControl.TorlevelUpdater, name)?.GetInvocationList().Count(handler => handler.Target == form) ?? 0);
+			Func<string, string[], DialogResult[], Func<bool>, int, string[]> check = delegate(string version, string[] names, DialogResult[] answers, Func<bool> done, int clicks)
 			{
 				File.WriteAllText(Path.Combine(updates, "manifest.xml"), "<Manifests><Manifest Version=\"" + version + "\">" + string.Concat(names.Select(name => "<File>" + name + "</File>")) + "</Manifest></Manifests>");
 				using (form = new frmUpdater())
 				using (Dialogs dialogs = new Dialogs())
 				{
-					foreach (DialogResult answer in answers) dialogs.Answer(answer);
 					form.Show();
-					Click(form, "btnCheckForUpdates");
-					WindowsJobsTests.WaitUntil(() => dialogs.Pending == 0 && done());
+					for (int i = 0; i < clicks; i++)
+					{
+						foreach (DialogResult answer in answers) dialogs.Answer(answer);
+						Click(form, "btnCheckForUpdates");
+						WindowsJobsTests.WaitUntil(() => dialogs.Pending == 0 && done());
+					}
+					Assert.Equal(events.Length, subscriptions());
+					Click(form, "btnCancel");
+					Assert.False(form.Visible);
+					Assert.Equal(0, subscriptions());
 					return dialogs.Messages.ToArray();
 				}
 			};
 			PasswordControl.TorlevelUpdater.DownloadProgress += progress;
 			try
 			{
-				Assert.Equal(new[] { Resource.Get("Message.UpdatesUnavailable") }, check("1.0.0.0", files, new[] { DialogResult.OK }, () => true));
+				Assert.Equal(new[] { Resource.Get("Message.UpdatesUnavailable") }, check("1.0.0.0", files, new[] { DialogResult.OK }, () => true, 1));
 
 				Func<bool> landed = () => files.All(file => File.Exists(Path.Combine(ProgramFolder, file)) && File.ReadAllBytes(Path.Combine(ProgramFolder, file)).SequenceEqual(content));
-				Assert.Equal(new[] { Resource.Get("Message.UpdatesAvailable") }, check("1.0.0.1", files, new[] { DialogResult.Yes }, landed));
+				Assert.Equal(new[] { Resource.Get("Message.UpdatesAvailable") }, check("1.0.0.1", files, new[] { DialogResult.Yes }, landed, 1));
 				Assert.Contains(bars, bar => bar[0] > 0 && bar[0] < 100);
 				Assert.Contains(bars, bar => bar[1] == 50);
 
-				Assert.Equal(new[] { Resource.Get("Message.UpdatesAvailable"), Resource.Get("Message.UpdaterDownloadError") },
-					check("1.0.0.2", new[] { "gozcu-missing.bin" }, new[] { DialogResult.Yes, DialogResult.OK }, () => Field<Button>(form, "btnCheckForUpdates").Enabled));
+				string[] failed = { Resource.Get("Message.UpdatesAvailable"), Resource.Get("Message.UpdaterDownloadError") };
+				Assert.Equal(failed.Concat(failed), check("1.0.0.2", new[] { "gozcu-missing.bin" }, new[] { DialogResult.Yes, DialogResult.OK }, () => Field<Button>(form, "btnCheckForUpdates").Enabled, 2));
 			}
 			finally
 			{

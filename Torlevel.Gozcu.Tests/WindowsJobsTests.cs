@@ -4,6 +4,7 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -15,7 +16,7 @@ using Xunit;
 namespace Torlevel.Gozcu.Tests
 {
 	/// <summary>
-	/// Issue 5: the jobs that reach Windows through its stand-ins (stubs/WinApi, stubs/Browser, stubs/Registry).
+	/// The jobs that reach Windows through its stand-ins (stubs/WinApi, stubs/Browser, stubs/Registry).
 	/// </summary>
 	public class WindowsJobsTests : ProgramTest
 	{
@@ -56,6 +57,44 @@ namespace Torlevel.Gozcu.Tests
 				}
 				db.ExecuteNonQuery("update TBL_" + day.ToUpperInvariant() + " set " + string.Join(",", columns));
 			}
+		}
+
+		/// <summary>
+		/// Writes a shortcut as Windows does for a local file: a header, then link info holding the
+		/// target's base path and an empty suffix.
+		/// </summary>
+		static void WriteShortcut(string linkFile, string target)
+		{
+			byte[] path = Encoding.ASCII.GetBytes(target + "\0\0");
+			int volumeIdSize = 0x11, linkInfoHeaderSize = 0x1C;
+			MemoryStream stream = new MemoryStream();
+			BinaryWriter writer = new BinaryWriter(stream);
+			writer.Write(0x4C);
+			writer.Write(new Guid("00021401-0000-0000-C000-000000000046").ToByteArray());
+			writer.Write(0x02);
+			writer.Write(new byte[0x4C - 0x18]);
+			writer.Write(linkInfoHeaderSize + volumeIdSize + path.Length);
+			writer.Write(linkInfoHeaderSize);
+			writer.Write(1);
+			writer.Write(linkInfoHeaderSize);
+			writer.Write(linkInfoHeaderSize + volumeIdSize);
+			writer.Write(0);
+			writer.Write(linkInfoHeaderSize + volumeIdSize + path.Length - 1);
+			writer.Write(volumeIdSize);
+			writer.Write(new byte[volumeIdSize - 4]);
+			writer.Write(path);
+			writer.Write((short)0);
+			File.WriteAllBytes(linkFile, stream.ToArray());
+		}
+
+		/// <summary>
+		/// A copy of sleep under a name of its own stands for a program the user starts.
+		/// </summary>
+		static Process StartProgram(string name)
+		{
+			string program = Path.Combine(Path.GetTempPath(), name);
+			File.Copy("/bin/sleep", program, true);
+			return Process.Start(program, "60");
 		}
 
 		static string[] RestrictedPrograms()
@@ -150,9 +189,10 @@ namespace Torlevel.Gozcu.Tests
 			string menu = (string)Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders").GetValue("Common Programs");
 			string games = Path.Combine(menu, "Games"), game = Path.Combine(Path.GetTempPath(), "gozcugame");
 			Directory.CreateDirectory(games);
-			Process program = ShortcutAndProcessTests.StartProgram("gozcuapp");
-			ShortcutAndProcessTests.WriteShortcut(Path.Combine(menu, "App.lnk"), program.StartInfo.FileName);
-			ShortcutAndProcessTests.WriteShortcut(Path.Combine(games, "Game.lnk"), game);
+			File.WriteAllText(game, "");
+			Process program = StartProgram("gozcuapp");
+			WriteShortcut(Path.Combine(menu, "App.lnk"), program.StartInfo.FileName);
+			WriteShortcut(Path.Combine(games, "Game.lnk"), game);
 			try
 			{
 				ProgramRunControl page = new ProgramRunControl();
@@ -171,6 +211,10 @@ namespace Torlevel.Gozcu.Tests
 				Click(page, "btnRefresh");
 				Assert.True(node(@"Games\Game").Checked);
 				Assert.False(node("App").Checked);
+				// A checked program renamed in its folder stays restricted under its new name (Mono's File.Move
+				// links and unlinks, so mv renames it).
+				Start("mv", game + " " + game + "2").WaitForExit();
+				WaitUntil(() => RestrictedPrograms().SequenceEqual(new[] { game + "2" }));
 				node(@"Games\Game").Checked = false;
 				Assert.Empty(RestrictedPrograms());
 			}
@@ -178,6 +222,7 @@ namespace Torlevel.Gozcu.Tests
 			{
 				if (!program.HasExited) program.Kill();
 				File.Delete(Path.Combine(menu, "App.lnk"));
+				File.Delete(game + "2");
 				Directory.Delete(games, true);
 			}
 		}
@@ -196,7 +241,7 @@ namespace Torlevel.Gozcu.Tests
 			Field<ProcessInfo>(main, "process").Started += (sender, e) => seen |= e.ProcessName == "gozcublocked";
 
 			// Passive, as at the first start: left running.
-			Process program = ShortcutAndProcessTests.StartProgram("gozcublocked");
+			Process program = StartProgram("gozcublocked");
 			try
 			{
 				WaitUntil(() => seen);
@@ -205,7 +250,7 @@ namespace Torlevel.Gozcu.Tests
 				program.WaitForExit();
 
 				Configuration.SetParameterValue("GozcuAktif", "True");
-				program = ShortcutAndProcessTests.StartProgram("gozcublocked");
+				program = StartProgram("gozcublocked");
 				Assert.True(program.WaitForExit(5000));
 			}
 			finally

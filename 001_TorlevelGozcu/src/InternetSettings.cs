@@ -711,6 +711,7 @@ namespace Torlevel.Gozcu
 			//subscribe to the event
 			oform.KeywordAdded += new InputBlackListForm.KeywordAddedEvent(formBW_KeywordAdded);
 			oform.ShowDialog();
+			// Under Mono the finalizer of a form that owned a message box ends the program, so it is disposed here.
 			oform.Dispose();
 		}
 
@@ -755,6 +756,7 @@ namespace Torlevel.Gozcu
 			InputBlackListForm oform = new InputBlackListForm(InputBlackListForm.InputType.AllowedSites);
 			oform.AllowedSitesAdded += new InputBlackListForm.AllowedSitesAddedEvent(formBW_AllowedSitesAdded);
 			oform.ShowDialog();
+			// Under Mono the finalizer of a form that owned a message box ends the program, so it is disposed here.
 			oform.Dispose();
 		}
 
@@ -795,6 +797,7 @@ namespace Torlevel.Gozcu
 			InputBlackListForm oform = new InputBlackListForm(InputBlackListForm.InputType.RestrictedSites);
 			oform.RestrictedSitesAdded += new InputBlackListForm.RestrictedSitesAddedEvent(formBW_RestrictedSitesAdded);
 			oform.ShowDialog();
+			// Under Mono the finalizer of a form that owned a message box ends the program, so it is disposed here.
 			oform.Dispose();
 		}
 
@@ -834,12 +837,10 @@ namespace Torlevel.Gozcu
 			// Both radio buttons raise their handler on uncheck as well. The Checked test makes
 			// sure only the newly selected one writes the value.
 			if(rdbRedirectPageNew.Checked) Configuration.SetParameterValue("RedirectToPage", "True");
-			ToggleApplyChangesIcon(true);
 		}
 		private void rdNativeError_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if(rdbNativeErrorNew.Checked) Configuration.SetParameterValue("RedirectToPage", "False");
-			ToggleApplyChangesIcon(true);
 		}
 
 		/// <summary>
@@ -851,7 +852,6 @@ namespace Torlevel.Gozcu
 			// In allowed-sites-only mode the forbidden lists do not apply, so their panel is
 			// hidden.
 			pnlOnlyAllowed.Visible = !chkEnabledUrls.Checked;
-			ToggleApplyChangesIcon(true);
 		}
 
 		private void btnImport_Click(object sender, System.EventArgs e)
@@ -868,8 +868,8 @@ namespace Torlevel.Gozcu
                     XmlNodeList XMLKeywordList = xmlDoc.SelectNodes("BlackList/Keyword");
 					foreach(XmlNode WebBlackListKeyword in XMLKeywordList)
 					{
-						// Known keywords are collected once from the saved file. Lines read from
-						// the import are compared against this list only.
+						// Known keywords are collected once from the saved file. Each line read from
+						// the import is compared against this list and then joins it.
 						if(!existingKeywords.Contains(WebBlackListKeyword.InnerText)) existingKeywords.Add(WebBlackListKeyword.InnerText);
 					}
 					

@@ -295,9 +295,9 @@ namespace Torlevel.Gozcu
 						parentNode.Nodes[i].Checked = true;
 
 						//Check for program renaming
-						if(path.IndexOf("\\")>0)
+						if(path.IndexOf(Path.DirectorySeparatorChar)>-1)
 						{
-							oldPath = path.Substring(0,path.LastIndexOf("\\"));
+							oldPath = Path.GetDirectoryName(path);
 							FileSystemWatcher fW = new FileSystemWatcher(oldPath);
 							fW.EnableRaisingEvents = true;
 							fW.Renamed += new RenamedEventHandler(this.fW_Renamed);
@@ -335,7 +335,9 @@ namespace Torlevel.Gozcu
 			string Programs = Environment.GetFolderPath(Environment.SpecialFolder.Programs);
 
 			if(Programs!=string.Empty)
+			{
 				FileAndDirSearch(Programs,tnAll);
+			}
 
 			// The common Start menu folder comes from the HKLM Shell Folders key. The path is
 			// empty when the value is absent, and that folder is then skipped.

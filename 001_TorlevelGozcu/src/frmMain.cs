@@ -361,8 +361,6 @@ namespace Torlevel.Gozcu
 			PasswordControlForm = passwordControlForm;
 			CreateStartupObjects();
 			Localize();
-			// Localize gives the status label and button their resource texts; the state replaces them.
-			SetStatus();
 		}
 
 		/// <summary>
@@ -408,6 +406,9 @@ namespace Torlevel.Gozcu
 			SetToolTips();
 
 			Localization.Localize(this);
+			// The state replaces the resource texts of the status label and button. This runs before
+			// the Settings page makes its waiting window, so none appears at the start.
+			SetStatus();
 
 			PasswordControlForm.Localize();
 

@@ -173,6 +173,8 @@ namespace Torlevel.Gozcu
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Torlevel Parental Control Updater";
+			this.Closed += new System.EventHandler(this.frmUpdater_Closed);
+			this.Load += new System.EventHandler(this.frmUpdater_Load);
 			this.grpDownloadProgress.ResumeLayout(false);
 			this.ResumeLayout(false);
 
@@ -209,8 +211,7 @@ namespace Torlevel.Gozcu
 
 		private void btnCancel_Click(object sender, System.EventArgs e)
 		{
-			// Before any download has begun there is nothing to cancel, so Cancel just closes the
-			// window.
+			// While no download runs there is nothing to cancel, so Cancel just closes the window.
 			if(downloadStarted)
 			{
 				cancel = true;
@@ -221,19 +222,32 @@ namespace Torlevel.Gozcu
 			}
 		}
 
+		private void frmUpdater_Load(object sender, System.EventArgs e)
+		{
+			// The updater is shared, so the open window subscribes once and lets go when it closes.
+			updater = PasswordControl.TorlevelUpdater;
+			updater.DownloadStarted += new DownloadStartedEventHandler(this.updater_DownloadStarted);
+			updater.DownloadProgress += new DownloadProgressEventHandler(this.updater_DownloadProgress);
+			updater.DownloadError += new DownloadErrorEventHandler(this.updater_DownloadError);
+			updater.DownloadCompleted += new DownloadCompletedEventHandler(this.updater_DownloadCompleted);			
+			updater.ActivationError += new ActivationErrorEventHandler(this.updater_ActivationError);			
+			updater.ActivationInitializationAborted += new ActivationInitializationAbortedEventHandler(this.updater_ActivationInitializationAborted);			
+		}
+
+		private void frmUpdater_Closed(object sender, System.EventArgs e)
+		{
+			updater.DownloadStarted -= new DownloadStartedEventHandler(this.updater_DownloadStarted);
+			updater.DownloadProgress -= new DownloadProgressEventHandler(this.updater_DownloadProgress);
+			updater.DownloadError -= new DownloadErrorEventHandler(this.updater_DownloadError);
+			updater.DownloadCompleted -= new DownloadCompletedEventHandler(this.updater_DownloadCompleted);			
+			updater.ActivationError -= new ActivationErrorEventHandler(this.updater_ActivationError);			
+			updater.ActivationInitializationAborted -= new ActivationInitializationAbortedEventHandler(this.updater_ActivationInitializationAborted);			
+		}
+
 		private void CheckAndUpdate()
 		{
 			try
 			{
-				updater = PasswordControl.TorlevelUpdater;
-				// Handlers are added on each click, so a second check after an error subscribes
-				// them again and they then fire more than once per event.
-				updater.DownloadStarted += new DownloadStartedEventHandler(this.updater_DownloadStarted);
-				updater.DownloadProgress += new DownloadProgressEventHandler(this.updater_DownloadProgress);
-				updater.DownloadError += new DownloadErrorEventHandler(this.updater_DownloadError);
-				updater.DownloadCompleted += new DownloadCompletedEventHandler(this.updater_DownloadCompleted);			
-				updater.ActivationError += new ActivationErrorEventHandler(this.updater_ActivationError);			
-				updater.ActivationInitializationAborted += new ActivationInitializationAbortedEventHandler(this.updater_ActivationInitializationAborted);			
 				Manifest[] manifests = updater.CheckForUpdates();
 				// Counts every returned manifest, not only those with Apply set; activation waits
 				// until this many downloads complete.
@@ -288,11 +302,14 @@ namespace Torlevel.Gozcu
 		/// <summary>
 		/// Raised by the updater, possibly off the UI thread; the progress bars are set here
 		/// after marshalling onto the UI thread (Mono crashes painting bars set from another thread).
-		/// A closed window still subscribed to the shared updater ignores the download events.
 		/// </summary>
 		private void updater_DownloadProgress(object sender, DownloadProgressEventArgs e)
 		{
-			if(InvokeRequired || !IsHandleCreated) { if(IsHandleCreated) Invoke(new DownloadProgressEventHandler(updater_DownloadProgress), new object[] {sender, e}); return; }
+			if(InvokeRequired)
+			{
+				Invoke(new DownloadProgressEventHandler(updater_DownloadProgress), new object[] {sender, e});
+				return;
+			}
 			// Cancelling closes the form but still falls through to the progress update below.
 			if(cancel)
 			{
@@ -309,7 +326,12 @@ namespace Torlevel.Gozcu
 
 		private void updater_DownloadError(object sender, ManifestErrorEventArgs e)
 		{
-			if(InvokeRequired || !IsHandleCreated) { if(IsHandleCreated) Invoke(new DownloadErrorEventHandler(updater_DownloadError), new object[] {sender, e}); return; }
+			if(InvokeRequired)
+			{
+				Invoke(new DownloadErrorEventHandler(updater_DownloadError), new object[] {sender, e});
+				return;
+			}
+			downloadStarted = false;
 			MessageBox.Show(Resource.Get("Message.UpdaterDownloadError") , Resource.MessageBoxTitle ,MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			btnCheckForUpdates.Enabled = true;
 			pgbDownloadBytes.Value =0;
@@ -318,7 +340,11 @@ namespace Torlevel.Gozcu
 
 		private void updater_DownloadCompleted(object sender, ManifestEventArgs e)
 		{
-			if(InvokeRequired || !IsHandleCreated) { if(IsHandleCreated) Invoke(new DownloadCompletedEventHandler(updater_DownloadCompleted), new object[] {sender, e}); return; }
+			if(InvokeRequired)
+			{
+				Invoke(new DownloadCompletedEventHandler(updater_DownloadCompleted), new object[] {sender, e});
+				return;
+			}
 			// Each completed manifest fills both bars, even when more manifests are still
 			// downloading.
 			pgbDownloadBytes.Value =100;
@@ -326,6 +352,7 @@ namespace Torlevel.Gozcu
 			manifestsToBeActivated.Add(e.Manifest);
 			if(manifestsToBeActivated.Count == applicableManifests)
 			{
+				downloadStarted = false;
 				// Activation is marshalled onto the UI thread with Invoke, and only after every
 				// manifest counted in applicableManifests has finished.
 				this.Invoke(new ActivateCallHandler(this.ActivateCall));

@@ -1,9 +1,9 @@
 // Stand-in for the registry keys every Windows has and Mono's registry emulation lacks, run before the
 // program starts: it creates only the missing ones, HKLM\...\Explorer\Shell Folders with "Common Programs"
 // (the Start-menu folder of .lnk shortcuts the program lists), HKCU\...\Policies\Explorer and \System and
-// HKCU\Software\Policies\Microsoft. Existing keys and values stay as they are; only a folder named on the
-// command line replaces "Common Programs". Each key or value it writes is reported as "registry: ..." on
-// standard error.
+// HKCU\Software\Policies\Microsoft\Internet Explorer\Control Panel. Existing keys and values stay as they
+// are; only a folder named on the command line replaces "Common Programs". Each key or value it writes is
+// reported as "registry: ..." on standard error.
 using System;
 using System.IO;
 using Microsoft.Win32;
@@ -26,7 +26,7 @@ class RegistryStandIn
 		shellFolders.Close();
 		Open(Registry.CurrentUser, @"Software\Microsoft\Windows\CurrentVersion\Policies\Explorer").Close();
 		Open(Registry.CurrentUser, @"Software\Microsoft\Windows\CurrentVersion\Policies\System").Close();
-		Open(Registry.CurrentUser, @"Software\Policies\Microsoft").Close();
+		Open(Registry.CurrentUser, @"Software\Policies\Microsoft\Internet Explorer\Control Panel").Close();
 	}
 
 	static RegistryKey Open(RegistryKey root, string name)
