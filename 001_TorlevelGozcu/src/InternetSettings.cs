@@ -711,7 +711,8 @@ namespace Torlevel.Gozcu
 			//subscribe to the event
 			oform.KeywordAdded += new InputBlackListForm.KeywordAddedEvent(formBW_KeywordAdded);
 			oform.ShowDialog();
-			// Under Mono the finalizer of a form that owned a message box ends the program, so it is disposed here.
+			// Disposed at once: under Mono, once it has shown a message box, the finalizers lay it
+			// out again after its font is freed, which ends the program.
 			oform.Dispose();
 		}
 
@@ -756,7 +757,8 @@ namespace Torlevel.Gozcu
 			InputBlackListForm oform = new InputBlackListForm(InputBlackListForm.InputType.AllowedSites);
 			oform.AllowedSitesAdded += new InputBlackListForm.AllowedSitesAddedEvent(formBW_AllowedSitesAdded);
 			oform.ShowDialog();
-			// Under Mono the finalizer of a form that owned a message box ends the program, so it is disposed here.
+			// Disposed at once: under Mono, once it has shown a message box, the finalizers lay it
+			// out again after its font is freed, which ends the program.
 			oform.Dispose();
 		}
 
@@ -797,7 +799,8 @@ namespace Torlevel.Gozcu
 			InputBlackListForm oform = new InputBlackListForm(InputBlackListForm.InputType.RestrictedSites);
 			oform.RestrictedSitesAdded += new InputBlackListForm.RestrictedSitesAddedEvent(formBW_RestrictedSitesAdded);
 			oform.ShowDialog();
-			// Under Mono the finalizer of a form that owned a message box ends the program, so it is disposed here.
+			// Disposed at once: under Mono, once it has shown a message box, the finalizers lay it
+			// out again after its font is freed, which ends the program.
 			oform.Dispose();
 		}
 
