@@ -506,7 +506,6 @@ namespace Torlevel.Gozcu
 				}
 				frmMain parent = (frmMain)this.ParentForm;
 				parent.Localize();
-				parent.SetStatus();
 			}
 		}
 		#endregion

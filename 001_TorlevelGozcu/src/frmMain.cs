@@ -452,7 +452,7 @@ namespace Torlevel.Gozcu
 		}
 
 		/// <summary>
-		/// The pages must exist before SetStatus, because the active branch calls
+		/// The pages must exist before Localize calls SetStatus, because the active branch calls
 		/// systemSetup.SetCheckBoxes.
 		/// </summary>
 		private void CreateStartupObjects()
@@ -467,8 +467,6 @@ namespace Torlevel.Gozcu
 
 			process = new ProcessInfo("aa");
 			process.Started += new ProcessInfo.StartedEventHandler(ApplicationStarted);
-
-			SetStatus();
 		}
 
 		public void SetStatus()
