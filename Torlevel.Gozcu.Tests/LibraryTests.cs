@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Xml;
 using SHDocVw;
 using Torlevel.Gozcu;
@@ -27,7 +28,32 @@ namespace Torlevel.Gozcu.Tests
 
 			Assert.Equal("disk full", Scalar("select MESSAGE from TBL_ERRORLOG"));
 			Assert.Equal("IEXPLORE", Scalar("select PROGRAMNAME from AFCTBL_LOG where LOGTYPE=?", "START"));
+			Assert.InRange(DateTime.Now - (DateTime)Scalar("select USERDATETIME from AFCTBL_LOG"), TimeSpan.Zero, TimeSpan.FromMinutes(1));
 			Assert.Equal("http://bad.example/", Scalar("select BLOCKEDURL from TBL_BLOCKEDINTERNETACTIVITIES where BLACKKEYWORD=?", "bad"));
+		}
+
+		[Fact]
+		public void ATransactionKeepsItsCommandsOnOneConnectionUntilRolledBackOrCommitted()
+		{
+			foreach (bool commit in new[] { false, true })
+			{
+				DbManager db = new DbManager();
+				db.SetupConnection(Configuration.ConfigPath);
+				db.BeginTrans();
+				db.addParameters("@PATH", "/opt/app");
+				db.ExecuteNonQuery("insert into TBL_RESTRICTEDPROGRAMS (PATH) VALUES(?)");
+				Assert.Equal(1, db.ExecuteScalar("select count(*) from TBL_RESTRICTEDPROGRAMS"));
+				if (commit) db.CommitTrans(); else db.RollbackTrans();
+				Assert.Equal(commit ? 1 : 0, Scalar("select count(*) from TBL_RESTRICTEDPROGRAMS"));
+			}
+		}
+
+		[Fact]
+		public void ASettingThatCannotBeSavedReportsWhy()
+		{
+			Assert.Equal("", Configuration.SetParameterValue("TimeSync", "True"));
+			File.Delete(Configuration.GetConfigurationFilePath(ConfigurationFile.ApplicationSettings));
+			Assert.NotEqual("", Configuration.SetParameterValue("TimeSync", "True"));
 		}
 
 		[Fact]

@@ -162,6 +162,8 @@ namespace Torlevel.Gozcu.Tests
 			Func<string, string, object> value = (key, name) => Registry.CurrentUser.OpenSubKey(key).GetValue(name);
 			Func<object[]> policies = () => new[] { value(explorer, "NoFind"), value(explorer, "NoRun"), value(explorer, "NoDrives"),
 				value(@"Software\Policies\Microsoft\Internet Explorer\Control Panel", "HomePage") };
+			// A new profile has no Explorer policy key yet.
+			Registry.CurrentUser.DeleteSubKeyTree(explorer);
 			// An error box would be answered, and kept, by these.
 			using (Dialogs dialogs = new Dialogs().Answer(DialogResult.OK).Answer(DialogResult.OK).Answer(DialogResult.OK).Answer(DialogResult.OK))
 			{
@@ -193,6 +195,8 @@ namespace Torlevel.Gozcu.Tests
 			Process program = StartProgram("gozcuapp");
 			WriteShortcut(Path.Combine(menu, "App.lnk"), program.StartInfo.FileName);
 			WriteShortcut(Path.Combine(games, "Game.lnk"), game);
+			// An office icon stub stands for the program's bare name.
+			WriteShortcut(Path.Combine(menu, "Excel.lnk"), "/opt/office/xlicons.exe");
 			try
 			{
 				ProgramRunControl page = new ProgramRunControl();
@@ -206,11 +210,13 @@ namespace Torlevel.Gozcu.Tests
 				Assert.True(program.WaitForExit(5000));
 				node("App").Checked = false;
 				node(@"Games\Game").Checked = true;
-				Assert.Equal(new[] { game }, RestrictedPrograms());
+				node("Excel").Checked = true;
+				Assert.Equal(new[] { "EXCEL.EXE", game }, RestrictedPrograms());
 
 				Click(page, "btnRefresh");
-				Assert.True(node(@"Games\Game").Checked);
+				Assert.True(node(@"Games\Game").Checked && node("Excel").Checked);
 				Assert.False(node("App").Checked);
+				node("Excel").Checked = false;
 				// A checked program renamed in its folder stays restricted under its new name (Mono's File.Move
 				// links and unlinks, so mv renames it).
 				Start("mv", game + " " + game + "2").WaitForExit();
@@ -222,6 +228,7 @@ namespace Torlevel.Gozcu.Tests
 			{
 				if (!program.HasExited) program.Kill();
 				File.Delete(Path.Combine(menu, "App.lnk"));
+				File.Delete(Path.Combine(menu, "Excel.lnk"));
 				File.Delete(game + "2");
 				Directory.Delete(games, true);
 			}

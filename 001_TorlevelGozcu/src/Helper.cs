@@ -39,8 +39,14 @@ namespace Torlevel.Gozcu
 
             XmlDocument xmlDocument = new XmlDocument();
 
-            xmlDocument.Load(wresponse.GetResponseStream());
-            wresponse.Close();
+            try
+            {
+                xmlDocument.Load(wresponse.GetResponseStream());
+            }
+            finally
+            {
+                wresponse.Close();
+            }
 
             return xmlDocument;
         }
@@ -57,8 +63,14 @@ namespace Torlevel.Gozcu
             WebResponse wresponse = wrequest.GetResponse();
 
             XmlDocument xmlDocument = new XmlDocument();
-            xmlDocument.Load(wresponse.GetResponseStream());
-            wresponse.Close();
+            try
+            {
+                xmlDocument.Load(wresponse.GetResponseStream());
+            }
+            finally
+            {
+                wresponse.Close();
+            }
             return xmlDocument;
         }
 
@@ -154,28 +166,29 @@ namespace Torlevel.Gozcu
 
         public static void CloseAllExplorerWindows()
         {
-            // One try wraps all four loops, so a failing Kill skips every remaining process.
+            // A process that has ended or refuses to be killed is passed over; the others are
+            // still ended.
             try
             {
                 Process[] procs = Process.GetProcessesByName("iexplore");
                 foreach (Process proc in procs)
                 {
-                    proc.Kill();
+                    try { proc.Kill(); } catch { }
                 }
                 Process[] procs1 = Process.GetProcessesByName("ıexplore");
                 foreach (Process proc in procs1)
                 {
-                    proc.Kill();
+                    try { proc.Kill(); } catch { }
                 }
                 Process[] procs2 = Process.GetProcessesByName("Iexplore");
                 foreach (Process proc in procs2)
                 {
-                    proc.Kill();
+                    try { proc.Kill(); } catch { }
                 }
                 Process[] procs3 = Process.GetProcessesByName("İexplore");
                 foreach (Process proc in procs3)
                 {
-                    proc.Kill();
+                    try { proc.Kill(); } catch { }
                 }
             }
             catch
@@ -342,7 +355,7 @@ namespace Torlevel.Gozcu
             if (registryKey != null)
             {
 
-                return registryKey.GetValue("Start Page").ToString();
+                return registryKey.GetValue("Start Page", string.Empty).ToString();
             }
             return string.Empty;
         }

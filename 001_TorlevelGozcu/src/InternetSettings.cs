@@ -556,7 +556,7 @@ namespace Torlevel.Gozcu
 			catch(Exception e){MessageBox.Show(e.Message); }
 		}
 
-        private void SetRedirectUrl()
+        private bool SetRedirectUrl()
         {
             //Check each forbidden site to see that new redirect url is not in the forbidden list.
             try
@@ -567,7 +567,7 @@ namespace Torlevel.Gozcu
                     {
                         MessageBox.Show(Resource.Get("Message.RedirectUrlRestricted"), Resource.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         LoadRedirectUrl();
-                        return;
+                        return false;
                     }
                 }
                 // The document is reloaded from disk rather than cached, so only the URL node
@@ -577,7 +577,8 @@ namespace Torlevel.Gozcu
 
                 Configuration.SaveConfigurationXmlDocument(ConfigurationFile.RedirectionUrl, xmlDoc);
             }
-            catch (Exception ex) { MessageBox.Show(ex.Message); }
+            catch (Exception ex) { MessageBox.Show(ex.Message); return false; }
+            return true;
         }
 
         public void AddToBlockedList(InternetExplorer browser)
@@ -732,8 +733,10 @@ namespace Torlevel.Gozcu
 
                 XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenWords);
                 XmlNodeList XMLKeywordList = xmlDoc.SelectNodes("BlackList/Keyword");
-				foreach(XmlNode WebBlackListKeyword in XMLKeywordList)
+				// Walked from the end, so removing a node leaves the ones still to visit in place.
+				for(int i = XMLKeywordList.Count - 1; i >= 0; i--)
 				{
+					XmlNode WebBlackListKeyword = XMLKeywordList[i];
 					// Matching is by text, so every stored node whose text equals a selected item
 					// is removed, including repeated entries.
 					if(words.Contains(WebBlackListKeyword.InnerText))
@@ -776,8 +779,10 @@ namespace Torlevel.Gozcu
 
                 XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.AllowedSites);
 				XmlNodeList XMLEnabledUrlList = xmlDoc.SelectNodes("UrlList/Url");
-				foreach(XmlNode WebBlackListKeyword in XMLEnabledUrlList)
+				// Walked from the end, so removing a node leaves the ones still to visit in place.
+				for(int i = XMLEnabledUrlList.Count - 1; i >= 0; i--)
 				{
+					XmlNode WebBlackListKeyword = XMLEnabledUrlList[i];
 					if(words.Contains(WebBlackListKeyword.InnerText))
 					{
 						xmlDoc.DocumentElement.RemoveChild(WebBlackListKeyword);
@@ -818,8 +823,10 @@ namespace Torlevel.Gozcu
 
                 XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenSites);
 				XmlNodeList XMLUrlList = xmlDoc.SelectNodes("UrlList/Url");
-				foreach(XmlNode WebBlackListKeyword in XMLUrlList)
+				// Walked from the end, so removing a node leaves the ones still to visit in place.
+				for(int i = XMLUrlList.Count - 1; i >= 0; i--)
 				{
+					XmlNode WebBlackListKeyword = XMLUrlList[i];
 					if(words.Contains(WebBlackListKeyword.InnerText))
 					{
 						xmlDoc.DocumentElement.RemoveChild(WebBlackListKeyword);
@@ -1051,9 +1058,9 @@ namespace Torlevel.Gozcu
         public void ApplyChanges()
         {
             // The redirect URL is saved before the prompt, so it is stored even when the user
-            // declines to close the browser windows. In that case the warning icon stays on.
-            this.SetRedirectUrl();
-            if (CloseAllInternetExplorerWindows()) MessageBox.Show(Resource.Get("Message.SaveSuccessfull"), Resource.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            // declines to close the browser windows. In that case the warning icon stays on. A
+            // rejected URL stops here, with nothing reported as saved.
+            if (this.SetRedirectUrl() && CloseAllInternetExplorerWindows()) MessageBox.Show(Resource.Get("Message.SaveSuccessfull"), Resource.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 		private void btnApplyChanges_Click(object sender, System.EventArgs e)
 		{
@@ -1061,6 +1068,7 @@ namespace Torlevel.Gozcu
         }
         private void ToggleApplyChangesIcon(bool displayIcon)
         {
+            Image oldImage = this.btnApplyChanges.Image;
             if (!displayIcon)
             {
                 this.btnApplyChanges.Image = null;
@@ -1073,6 +1081,7 @@ namespace Torlevel.Gozcu
                 Image redFlag = Image.FromFile(Path.Combine(Application.StartupPath, "images", "warning.gif"));
                 this.btnApplyChanges.Image = redFlag; // display a warning flag
             }
+            if (oldImage != null) oldImage.Dispose();
         }
         #endregion
 

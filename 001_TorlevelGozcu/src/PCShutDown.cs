@@ -39,6 +39,9 @@ namespace Torlevel.Gozcu
 		[DllImport("advapi32.dll", ExactSpelling=true, SetLastError=true)]
 		internal static extern bool OpenProcessToken(IntPtr h,int acc, ref IntPtr phtok);
 
+		[DllImport("kernel32.dll", ExactSpelling=true, SetLastError=true)]
+		internal static extern bool CloseHandle(IntPtr h);
+
 		[DllImport("advapi32.dll", SetLastError=true)]
 		internal static extern bool LookupPrivilegeValue(string host, string name,
 			ref long pluid);
@@ -72,6 +75,7 @@ namespace Torlevel.Gozcu
 			tp.Attr = SE_PRIVILEGE_ENABLED;
 			ok = LookupPrivilegeValue(null, SE_SHUTDOWN_NAME, ref tp.Luid);
 			ok = AdjustTokenPrivileges(htok, false, ref tp, 0, IntPtr.Zero, IntPtr.Zero);
+			CloseHandle(htok);
 			ok = ExitWindowsEx(flg, 0);
 		}
 	}

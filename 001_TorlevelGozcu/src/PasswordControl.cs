@@ -298,6 +298,7 @@ namespace Torlevel.Gozcu
 		/// </summary>
 		private void SetProgramIcon()
 		{
+			System.Drawing.Icon oldIcon=notifyIconControl.Icon;
 			if (Torlevel.Gozcu.Common.Configuration.GetParameterValue("GozcuAktif")=="True")
 			{
 				System.Drawing.Icon aicon=new System.Drawing.Icon(Application.StartupPath+"\\images\\secure.ico");
@@ -310,6 +311,7 @@ namespace Torlevel.Gozcu
 				notifyIconControl.Icon=aicon;
 				notifyIconControl.Text=Torlevel.Gozcu.Common.Resource.Get("State.Passive");
 			}
+			if (oldIcon!=null) oldIcon.Dispose();
 		}
 
 		/// <summary>
@@ -348,6 +350,7 @@ namespace Torlevel.Gozcu
 		{
 			ChangePassword psManager=new ChangePassword();
 			psManager.ShowDialog();
+			psManager.Dispose();
 		}
 		private void btnCancel_Click(object sender, EventArgs e)
 		{	
@@ -590,6 +593,7 @@ namespace Torlevel.Gozcu
 			RemindPassword remind=new RemindPassword();
 			remind.TopMost=true;
 			remind.ShowDialog(this);
+			remind.Dispose();
 		}
 
 		private void PasswordControl_Paint(object sender, System.Windows.Forms.PaintEventArgs e)

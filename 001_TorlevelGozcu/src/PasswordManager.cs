@@ -266,6 +266,12 @@ namespace Torlevel.Gozcu
 					return;
 				}
 
+				if (txtPassword.Text.Length == 0)
+				{
+					MessageBox.Show(Torlevel.Gozcu.Common.Resource.Get("Message.PasswordEmpty"),Torlevel.Gozcu.Common.Resource.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Warning);
+					return;
+				}
+
 				if ((txtPasswordReminderAnswer.Text.Length == 0)||(txtPasswordReminderQuestion.Text.Length == 0))
 				{
 					MessageBox.Show(Torlevel.Gozcu.Common.Resource.Get("Message.PasswordReminderEmpty"),Torlevel.Gozcu.Common.Resource.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Warning);

@@ -29,8 +29,7 @@ namespace Torlevel.Gozcu
             // give "İEXPLORE". The values bind to the "?" markers in order.
             dbManager.addParameters("PROGRAMNAME", processName.ToUpper(new CultureInfo("en-Us")));
             dbManager.addParameters("LOGTYPE", logType.ToString());
-            // Today keeps only the date, so every entry for a day has a midnight time.
-            dbManager.addParameters("USERDATETIME", DateTime.Today);
+            dbManager.addParameters("USERDATETIME", DateTime.Now);
 
             dbManager.ExecuteNonQuery(query);
 

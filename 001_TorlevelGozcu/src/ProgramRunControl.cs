@@ -197,6 +197,12 @@ namespace Torlevel.Gozcu
 		private void SelectPrograms()
 		{
 			FillTable();
+			// The watchers of an earlier scan are let go; SetSelected starts those still needed.
+			foreach(FileSystemWatcher fW in this.fileWatchers)
+			{
+				fW.Dispose();
+			}
+			this.fileWatchers.Clear();
 			// Nodes[0] is always the "All Programs" root built in SetStartupParameters.
 			SetSelected((TreeNode)treeView1.Nodes[0]);
 		}
@@ -317,13 +323,15 @@ namespace Torlevel.Gozcu
 			{
 				Common = regKey.GetValue("Common Programs").ToString();
 			}
+			regKey.Close();
 			return Common;
 		}
 
 		private void SetStartupParameters()
 		{
 			// The folder icon has to be image 0, because folder nodes and the root use ImageIndex
-			// 0.
+			// 0; the images of an earlier scan are dropped first.
+			this.treeViewImageList.Images.Clear();
 			System.Drawing.Image img = System.Drawing.Image.FromFile(Path.Combine(Application.StartupPath, "images", "FOLDER.ICO"));
 			this.treeViewImageList.Images.Add(img);
 			this.treeView1.ImageList = this.treeViewImageList;
@@ -359,7 +367,8 @@ namespace Torlevel.Gozcu
 					string targetPath = parentNode.Nodes[i].Tag.ToString();
 					sqle.SetupConnection(Configuration.ConfigPath);
 					FileInfo fi = new FileInfo(targetPath);
-					sqle.addParameters("PATH",fi.FullName);
+					// The path is stored as the node holds it, so that SetSelected finds it again.
+					sqle.addParameters("PATH",targetPath);
 					sqle.ExecuteNonQuery("insert into TBL_RESTRICTEDPROGRAMS (PATH) VALUES(?)");
 
 					string fileName = fi.Name;
@@ -560,6 +569,12 @@ namespace Torlevel.Gozcu
 
 		private void fW_Renamed(object sender, RenamedEventArgs e)
 		{
+			// Raised on the watcher's thread; the table is the UI thread's, so the work goes there.
+			if(InvokeRequired)
+			{
+				Invoke(new RenamedEventHandler(fW_Renamed), new object[] {sender, e});
+				return;
+			}
 			try
 			{
 				DbManager sqle = new DbManager();

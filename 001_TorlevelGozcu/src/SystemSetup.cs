@@ -336,7 +336,8 @@ namespace Torlevel.Gozcu
 					frmWaiting.Refresh();
 				}
 
-				RegistryKey rp = Registry.CurrentUser.OpenSubKey(registryPath, true);
+				// Created when missing: a new profile has no policy keys yet.
+				RegistryKey rp = Registry.CurrentUser.CreateSubKey(registryPath);
 				if (valueChecked == true)
 				{
 					rp.SetValue(key, (int)0);  // kaldirir
@@ -355,13 +356,12 @@ namespace Torlevel.Gozcu
 
 				if (frmWaiting != null)
 				{
-					// If an exception is thrown, this line is skipped and the waiting form stays
-					// visible behind the message box.
 					frmWaiting.Hide();
 				}
 			}
 			catch (Exception ex)
 			{
+				if (frmWaiting != null) frmWaiting.Hide();
 				MessageBox.Show(Resource.Get("Message.Exception") + ex.Message);
 			}
 		}
@@ -390,7 +390,7 @@ namespace Torlevel.Gozcu
 					frmWaiting.Refresh();
 				}
 
-				RegistryKey rp = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer", true);
+				RegistryKey rp = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer");
 				if (chkShowDrives.Checked == true)
 				{
 					rp.SetValue("NoDrives", (int)0);	// kaldirir
@@ -401,6 +401,7 @@ namespace Torlevel.Gozcu
 					// uses.
 					rp.SetValue("NoDrives", (int)67108863);	// ekler
 				}
+				rp.Close();
 
 				// The setting is saved only after the registry write succeeds, because a failure
 				// jumps to the catch block first.
@@ -418,6 +419,7 @@ namespace Torlevel.Gozcu
 			}
 			catch (Exception ex)
 			{
+				if (frmWaiting != null) frmWaiting.Hide();
 				MessageBox.Show(Resource.Get("Message.Exception") + ex.Message);
 			}
 		}
@@ -436,10 +438,12 @@ namespace Torlevel.Gozcu
 			RegistryKey rp = Registry.CurrentUser.OpenSubKey("Software\\Policies\\Microsoft\\Internet Explorer");
 			if (rp == null)
 			{
-				rp = Registry.CurrentUser.OpenSubKey("Software\\Policies\\Microsoft", true);
-				rp = rp.CreateSubKey("Internet Explorer");
-				rp.CreateSubKey("Control Panel");
+				RegistryKey policies = Registry.CurrentUser.OpenSubKey("Software\\Policies\\Microsoft", true);
+				rp = policies.CreateSubKey("Internet Explorer");
+				policies.Close();
+				rp.CreateSubKey("Control Panel").Close();
 			}
+			rp.Close();
 
 			SetRegistryValue("HomePage", chkChangeHomePage.Checked, "Software\\Policies\\Microsoft\\Internet Explorer\\Control Panel");
 			string booleanToString = (chkChangeHomePage.Checked == true) ? "True" : "False";
@@ -450,6 +454,7 @@ namespace Torlevel.Gozcu
 		{
 			frmUpdater frmUpdate = new frmUpdater();
 			frmUpdate.ShowDialog();
+			frmUpdate.Dispose();
 		}
 
 		#region Language Related
@@ -503,6 +508,7 @@ namespace Torlevel.Gozcu
 				if (rg != null)
 				{
 					rg.SetValue("Torlevel.Gozcu.Locale", ((LanguageItem)cboLanguage.SelectedItem).Culture.ToString());
+					rg.Close();
 				}
 				frmMain parent = (frmMain)this.ParentForm;
 				parent.Localize();

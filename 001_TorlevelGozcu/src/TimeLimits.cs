@@ -296,7 +296,7 @@ namespace Torlevel.Gozcu {
       grdInternet.TableStyles.Add(tbStyle);      
       grdInternet.DataSource = dt;
       // Editing through the grid is turned off, so slots change only through the MouseUp handlers
-      // writing to the grid indexer.
+      // writing to the table itself; the view refuses writes through the grid indexer.
       CurrencyManager cm = (CurrencyManager)this.BindingContext[grdInternet.DataSource, grdInternet.DataMember];
       ((DataView)cm.List).AllowEdit = false;
       ((DataView)cm.List).AllowNew = false;					
@@ -412,8 +412,8 @@ namespace Torlevel.Gozcu {
               // Keeps "x," and replaces the third character, so the internet bit is preserved.
               // "0,0" becomes "0,1".
               value = value.Substring(0,2) + newValue;
-              // insert back into the datagrid
-              grdPC[hit.Row,hit.Column] = value;				
+              // insert back into the grid's table (grid column n shows data column n + 1)
+              ((DataTable)grdPC.DataSource).Rows[hit.Row][hit.Column + 1] = value;				
               // UpdataDatabase reads the grid's CurrentCell rather than the hit position, so it
               // relies on the click having made this cell current.
               this.UpdataDatabase(true,newValue);	
@@ -422,8 +422,8 @@ namespace Torlevel.Gozcu {
           else {
             // allowed timeslot, no need for confirmation
             value = value.Substring(0,2) + newValue;
-            // insert back into the datagrid
-            grdPC[hit.Row,hit.Column] = value;				
+            // insert back into the grid's table
+            ((DataTable)grdPC.DataSource).Rows[hit.Row][hit.Column + 1] = value;				
             this.UpdataDatabase(true,newValue);	
           }
         }
@@ -522,8 +522,8 @@ namespace Torlevel.Gozcu {
           string newValue = ((value[0] == '1')? "0":"1");
           // Replaces only the first character, leaving ",y" intact. "0,1" becomes "1,1".
           value = newValue + value.Substring(1);
-          // insert back into the datagrid
-          grdInternet[hit.Row,hit.Column] = value;												
+          // insert back into the grid's table
+          ((DataTable)grdInternet.DataSource).Rows[hit.Row][hit.Column + 1] = value;												
           // Internet changes are saved without confirmation, since AreYouSure checks only the PC
           // grid.
           this.UpdataDatabase(false,newValue);	

@@ -385,7 +385,7 @@ namespace Torlevel.Gozcu
 		{
 			balloonToolTip1.SetBalloonText(btnInternet, Resource.Get("ToolTip.Internet"));
 			balloonToolTip1.SetBalloonText(btnPrograms, Resource.Get("ToolTip.Programs"));
-			balloonToolTip1.SetBalloonText(btnProgramSetup, Resource.Get("ToolTip.Programs"));
+			balloonToolTip1.SetBalloonText(btnProgramSetup, Resource.Get("ToolTip.ProgramSetup"));
 			balloonToolTip1.SetBalloonText(btnTimeLimit, Resource.Get("ToolTip.TimeLimit"));
 			balloonToolTip1.SetBalloonText(btnParentControlActive, Resource.Get("ToolTip.Active"));
 			balloonToolTip1.SetBalloonText(btnLogView, Resource.Get("ToolTip.LogView"));
@@ -798,6 +798,7 @@ namespace Torlevel.Gozcu
 		{
 			frmAbout about = new frmAbout();
 			about.ShowDialog();
+			about.Dispose();
 		}
 
 	}

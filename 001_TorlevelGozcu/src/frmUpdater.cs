@@ -275,6 +275,8 @@ namespace Torlevel.Gozcu
 								m.Apply = true;
 							}
 							btnCheckForUpdates.Enabled = false;
+							// Manifests left from a failed round would be counted again.
+							manifestsToBeActivated.Clear();
 							updater.BeginDownload(manifests);	
 						}
 	
@@ -310,11 +312,12 @@ namespace Torlevel.Gozcu
 				Invoke(new DownloadProgressEventHandler(updater_DownloadProgress), new object[] {sender, e});
 				return;
 			}
-			// Cancelling closes the form but still falls through to the progress update below.
+			// Cancelling closes the form, which then shows no more progress.
 			if(cancel)
 			{
 				this.updater.CancelDownload(e.Manifest);
 				this.Close();
+				return;
 			}
 			// Percentages use integer division: 512 of 2048 bytes gives 512*100/2048 = 25. A total
 			// of zero would throw DivideByZeroException.

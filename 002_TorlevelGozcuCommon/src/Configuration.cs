@@ -87,8 +87,11 @@ namespace Torlevel.Gozcu.Common
                 }
                 XmlCrypt.SaveEncryptedXmlFile(doc,GetConfigurationFilePath(ConfigurationFile.ApplicationSettings));
             }
-            catch
+            catch (Exception ex)
             {
+                // A file that is missing, unreadable or not writable leaves the setting unsaved;
+                // the caller gets the reason instead of the empty text of a success.
+                return ex.Message;
             }
             return "";
         }
@@ -182,7 +185,7 @@ namespace Torlevel.Gozcu.Common
                 {
                     localeCode="en-US";
                 }
-
+                key.Close();
             }
             return localeCode;
         }

@@ -21,8 +21,6 @@ namespace Torlevel.Gozcu.Common
 
         public static string Get(string resourceKey)
         {
-            RegistryKey key;
-            key = Registry.CurrentUser.OpenSubKey("Software\\Torlevel",false);
             string locale = Configuration.GetLocale();
             CultureInfo culture = new CultureInfo(locale);
 
@@ -44,6 +42,7 @@ namespace Torlevel.Gozcu.Common
                     {
                         localeSetting = localeObject.ToString();
                     }
+                    key.Close();
                 }
                 CultureInfo currentCultureInfo = new CultureInfo(localeSetting);
                 return (currentCultureInfo.DateTimeFormat.DayNames);

@@ -79,32 +79,23 @@ namespace Torlevel.Gozcu.DataLayer
 
         private void SetupConnection(string connectionName, string path)
         {
-            // Any failure here, including a missing app setting, leaves the connection closed
-            // without notice; later Execute calls then fail on the closed connection.
-            try
-            {
-                //verify if the connection name is empty must take the default
-                if (connectionName.Trim().Length == 0)
-                    connectionName = DEFAULTCONNECTION;
+            // Any failure here, including a missing app setting, reaches the caller.
+            //verify if the connection name is empty must take the default
+            if (connectionName.Trim().Length == 0)
+                connectionName = DEFAULTCONNECTION;
 
-                string connectionString = ConfigurationSettings.AppSettings[connectionName];
-                // The configured string must contain the token @PATH@ for the given path to take
-                // effect; without it the string is used as configured.
-                connectionString = connectionString.Replace("@PATH@",path);
-                oConnection.ConnectionString= connectionString;
-                oConnection.Open();
-            }
-            catch{}
+            string connectionString = ConfigurationSettings.AppSettings[connectionName];
+            // The configured string must contain the token @PATH@ for the given path to take
+            // effect; without it the string is used as configured.
+            connectionString = connectionString.Replace("@PATH@",path);
+            oConnection.ConnectionString= connectionString;
+            oConnection.Open();
         }
 
         public void SetupConnectionFromPath(string path)
         {
-                try
-                {
-                    this.oConnection.ConnectionString=path;
-                    oConnection.Open();
-                }
-                catch{}
+                this.oConnection.ConnectionString=path;
+                oConnection.Open();
         }
 
         #endregion
@@ -116,6 +107,7 @@ namespace Torlevel.Gozcu.DataLayer
             oCommand = new OleDbCommand();
             oCommand.Connection = oConnection;
             oCommand.CommandText = sql;
+            oCommand.Transaction = oTransaction;
 
             //set the parameters to the command.
             SetParameters();
@@ -139,9 +131,10 @@ namespace Torlevel.Gozcu.DataLayer
         {
             this.CreateCommand(sqlString);
             object oReturned = oCommand.ExecuteScalar();
-            // Every Execute method except ExecuteReader closes the connection afterwards, so a
-            // second call needs SetupConnection again.
-            oConnection.Close();
+            // Every Execute method except ExecuteReader closes the connection afterwards, unless a
+            // transaction is open, so a second call needs SetupConnection again.
+            if (oTransaction == null)
+                oConnection.Close();
             return oReturned;	
         }
         
@@ -154,7 +147,8 @@ namespace Torlevel.Gozcu.DataLayer
             DataSet oData = new DataSet();
             dbAdapter.Fill(oData);
 
-            oConnection.Close();
+            if (oTransaction == null)
+                oConnection.Close();
 
             return oData;
         }
@@ -164,7 +158,8 @@ namespace Torlevel.Gozcu.DataLayer
             this.CreateCommand(sqlString);
             int nDataReturn = oCommand.ExecuteNonQuery();
 
-            oConnection.Close();
+            if (oTransaction == null)
+                oConnection.Close();
 
             return nDataReturn;
         }
@@ -183,11 +178,12 @@ namespace Torlevel.Gozcu.DataLayer
 
         public void BeginTrans()
         {
-            // Needs an open connection and an existing command, so a query must run first; the
-            // transaction only reaches commands created later if set on them, since each query
-            // builds a new command.
+            // Needs an open connection, so it follows SetupConnection; every command created
+            // afterwards runs in the transaction, and the connection stays open until
+            // CommitTrans or RollbackTrans closes it.
             oTransaction = oConnection.BeginTransaction();
-            oCommand.Transaction= oTransaction;
+            if (oCommand != null)
+                oCommand.Transaction= oTransaction;
         }
 
         public void CommitTrans()
@@ -196,12 +192,14 @@ namespace Torlevel.Gozcu.DataLayer
             // Clearing the field lets hasTransaction report false; calling Commit or Rollback with
             // no open transaction throws on the null field.
             oTransaction = null;
+            oConnection.Close();
         }
 
         public void RollbackTrans()
         {
             oTransaction.Rollback();
             oTransaction = null;
+            oConnection.Close();
         }
 
         private void SetParameters()

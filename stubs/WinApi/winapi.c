@@ -1,7 +1,7 @@
 /* Stand-in for the Windows API functions the program imports from User32.dll / user32.dll
- * (SendMessage, ExitWindowsEx), kernel32.dll (GetCurrentProcess, SetLocalTime) and advapi32.dll
- * (OpenProcessToken, LookupPrivilegeValue, AdjustTokenPrivileges). It never shuts the machine
- * down nor sets its clock: each call is reported as one line "winapi: <Function> <arguments>"
+ * (SendMessage, ExitWindowsEx), kernel32.dll (GetCurrentProcess, CloseHandle, SetLocalTime) and
+ * advapi32.dll (OpenProcessToken, LookupPrivilegeValue, AdjustTokenPrivileges). It never shuts the
+ * machine down nor sets its clock: each call is reported as one line "winapi: <Function> <arguments>"
  * on standard error (and appended to the file named by STUBS_REPORT_FILE when that is set), and
  * answers as Windows does. The build links it once and names it libUser32.so, libuser32.so,
  * libadvapi32.so and libkernel32.so next to the exe. */
@@ -52,6 +52,12 @@ int OpenProcessToken(void *process, int access, void **token)
 {
 	report("OpenProcessToken process=%ld access=0x%x", (long)process, access);
 	*token = &shutdownEnabled;
+	return 1;
+}
+
+int CloseHandle(void *handle)
+{
+	report("CloseHandle handle=0x%lx", (long)handle);
 	return 1;
 }
 

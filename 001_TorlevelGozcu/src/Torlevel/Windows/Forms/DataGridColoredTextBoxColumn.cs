@@ -51,14 +51,16 @@ namespace Torlevel.Windows.Forms
         {
             // The finally block always runs the base paint with whatever brushes were set, so a
             // value that is not a string or is too short still draws with the default colours.
+            // The brushes made here are released after that paint.
+            Brush ownBackBrush = null, ownForeBrush = null;
             try
             {
                 object val = GetColumnValueAtRow(source, rowNum);
                 if (val != null)
                 {
                     // A comma marks a scheduled cell. Index 0 holds the internet flag and index 2
-                    // the computer flag, so for "1,0" the Internet column paints red and other
-                    // columns paint green.
+                    // the computer flag. The table style names the grid ("Internet" or "PC"), so
+                    // for "1,0" a cell of the Internet grid paints red and one of the PC grid green.
                     bool isDelayActive = ((string)val).IndexOf(",") > -1;
                     if (isDelayActive == true)
                     {
@@ -88,7 +90,7 @@ namespace Torlevel.Windows.Forms
                         }
                         // The text brush is the same gradient as the background, so a scheduled
                         // cell shows colour only.
-                        backBrush = lgBrush;
+                        backBrush = ownBackBrush = lgBrush;
                         foreBrush = lgBrush;
 
                     }
@@ -101,8 +103,8 @@ namespace Torlevel.Windows.Forms
                                       Color.FromArgb(0, 0, 0),
                                       Color.FromArgb(0, 0, 0),
                                       LinearGradientMode.ForwardDiagonal);
-                        backBrush = lgBrush;
-                        foreBrush = new SolidBrush(Color.White);
+                        backBrush = ownBackBrush = lgBrush;
+                        foreBrush = ownForeBrush = new SolidBrush(Color.White);
                     }
                 }
             }
@@ -112,6 +114,8 @@ namespace Torlevel.Windows.Forms
             finally
             {
                 base.Paint(g, bounds, source, rowNum, backBrush, foreBrush, alignToRight);
+                if (ownBackBrush != null) ownBackBrush.Dispose();
+                if (ownForeBrush != null) ownForeBrush.Dispose();
             }
         }
 
