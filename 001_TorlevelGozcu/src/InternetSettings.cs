@@ -1059,8 +1059,10 @@ namespace Torlevel.Gozcu
         {
             // The redirect URL is saved before the prompt, so it is stored even when the user
             // declines to close the browser windows. In that case the warning icon stays on. A
-            // rejected URL stops here, with nothing reported as saved.
-            if (this.SetRedirectUrl() && CloseAllInternetExplorerWindows()) MessageBox.Show(Resource.Get("Message.SaveSuccessfull"), Resource.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            // rejected URL has been reported, so the windows still close for the lists but no
+            // success follows.
+            bool redirectUrlSaved = this.SetRedirectUrl();
+            if (CloseAllInternetExplorerWindows() && redirectUrlSaved) MessageBox.Show(Resource.Get("Message.SaveSuccessfull"), Resource.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 		private void btnApplyChanges_Click(object sender, System.EventArgs e)
 		{

@@ -296,7 +296,8 @@ namespace Torlevel.Gozcu {
       grdInternet.TableStyles.Add(tbStyle);      
       grdInternet.DataSource = dt;
       // Editing through the grid is turned off, so slots change only through the MouseUp handlers
-      // writing to the table itself; the view refuses writes through the grid indexer.
+      // writing to the table itself and repainting the grid; the view refuses writes through the
+      // grid indexer.
       CurrencyManager cm = (CurrencyManager)this.BindingContext[grdInternet.DataSource, grdInternet.DataMember];
       ((DataView)cm.List).AllowEdit = false;
       ((DataView)cm.List).AllowNew = false;					
@@ -414,6 +415,7 @@ namespace Torlevel.Gozcu {
               value = value.Substring(0,2) + newValue;
               // insert back into the grid's table (grid column n shows data column n + 1)
               ((DataTable)grdPC.DataSource).Rows[hit.Row][hit.Column + 1] = value;				
+              grdPC.Invalidate();
               // UpdataDatabase reads the grid's CurrentCell rather than the hit position, so it
               // relies on the click having made this cell current.
               this.UpdataDatabase(true,newValue);	
@@ -424,6 +426,7 @@ namespace Torlevel.Gozcu {
             value = value.Substring(0,2) + newValue;
             // insert back into the grid's table
             ((DataTable)grdPC.DataSource).Rows[hit.Row][hit.Column + 1] = value;				
+            grdPC.Invalidate();
             this.UpdataDatabase(true,newValue);	
           }
         }
@@ -524,6 +527,7 @@ namespace Torlevel.Gozcu {
           value = newValue + value.Substring(1);
           // insert back into the grid's table
           ((DataTable)grdInternet.DataSource).Rows[hit.Row][hit.Column + 1] = value;												
+          grdInternet.Invalidate();
           // Internet changes are saved without confirmation, since AreYouSure checks only the PC
           // grid.
           this.UpdataDatabase(false,newValue);	
