@@ -326,7 +326,8 @@ namespace Torlevel.Gozcu
 		/// <param name="key"></param>
 		/// <param name="valueChecked"></param>
 		/// <param name="registryPath"></param>
-		private void SetRegistryValue(string key, bool valueChecked, string registryPath)
+		/// <returns>False when the write failed; the caller then leaves the setting unsaved, as for the drives.</returns>
+		private bool SetRegistryValue(string key, bool valueChecked, string registryPath)
 		{
 			try
 			{
@@ -363,19 +364,21 @@ namespace Torlevel.Gozcu
 			{
 				if (frmWaiting != null) frmWaiting.Hide();
 				MessageBox.Show(Resource.Get("Message.Exception") + ex.Message);
+				return false;
 			}
+			return true;
 		}
 
 		private void chkFindEnabled_CheckedChanged(object sender, System.EventArgs e)
 		{
-			SetRegistryValue("NoFind", chkFindEnabled.Checked, "Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer");
+			if (!SetRegistryValue("NoFind", chkFindEnabled.Checked, "Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer")) return;
 			string booleanToString = (chkFindEnabled.Checked == true) ? "True" : "False";
 			Common.Configuration.SetParameterValue("FindEnabled", booleanToString);
 		}
 
 		private void chkRunEnabled_CheckedChanged(object sender, System.EventArgs e)
 		{
-			SetRegistryValue("NoRun", chkRunEnabled.Checked, "Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer");
+			if (!SetRegistryValue("NoRun", chkRunEnabled.Checked, "Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer")) return;
 			string booleanToString = (chkRunEnabled.Checked == true) ? "True" : "False";
 			Common.Configuration.SetParameterValue("RunEnabled", booleanToString);
 		}
@@ -445,7 +448,7 @@ namespace Torlevel.Gozcu
 			}
 			rp.Close();
 
-			SetRegistryValue("HomePage", chkChangeHomePage.Checked, "Software\\Policies\\Microsoft\\Internet Explorer\\Control Panel");
+			if (!SetRegistryValue("HomePage", chkChangeHomePage.Checked, "Software\\Policies\\Microsoft\\Internet Explorer\\Control Panel")) return;
 			string booleanToString = (chkChangeHomePage.Checked == true) ? "True" : "False";
 			Common.Configuration.SetParameterValue("ChangeHomePage", booleanToString);
 		}
