@@ -19,7 +19,7 @@ namespace Torlevel.Gozcu.Tests
 	public abstract class ProgramTest
 	{
 		public static readonly string ProgramFolder = Path.GetDirectoryName(typeof(PasswordControl).Assembly.Location);
-		static readonly string ShippedData = Path.GetFullPath(Path.Combine(ProgramFolder, "..", "..", "001_TorlevelGozcu", "data"));
+		static readonly string ShippedData = Path.GetFullPath(Path.Combine(ProgramFolder, "..", "..", "Torlevel.Gozcu", "data"));
 
 		protected ProgramTest()
 		{
