@@ -19,7 +19,7 @@ namespace Torlevel.Gozcu.Tests
 
 		static void Enter(Dialogs dialogs, string text)
 		{
-			dialogs.On<InputBlackListForm>(f => { Field<TextBox>(f, "txtBlakListKeyword").Text = text; Click(f, "btnAdd"); });
+			dialogs.On<InputBlackListForm>(f => { Field<TextBox>(f, "txtBlackListKeyword").Text = text; Click(f, "btnAdd"); });
 		}
 
 		/// <summary>

@@ -113,7 +113,7 @@ namespace Torlevel.Gozcu.Tests
 				Registry.CurrentUser.OpenSubKey(@"Software\Policies\Microsoft\Internet Explorer\Restrictions").GetValue("NoExtensionManagement") };
 			Assert.Equal(new object[] { 1, 1 }, policies());
 
-			Call(control, "mnExit_Click", control, EventArgs.Empty);
+			Call(control, "mnuExit_Click", control, EventArgs.Empty);
 			Fill(control, "txtPassword", "secret");
 			Click(control, "btnOK");
 			Assert.Equal(new object[] { 0, 0 }, policies());

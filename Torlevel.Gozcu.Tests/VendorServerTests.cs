@@ -128,7 +128,7 @@ namespace Torlevel.Gozcu.Tests
 			Configuration.SetParameterValue("TimeSync", "True");
 			using (new Dialogs().On(hurry))
 			{
-				Call(control, "timer1_Tick", control, EventArgs.Empty);
+				Call(control, "timerPC_Tick", control, EventArgs.Empty);
 			}
 			string[] calls = report().Where(line => Regex.IsMatch(line, "ExitWindowsEx|SetLocalTime")).ToArray();
 			Assert.Equal(new[] { "winapi: ExitWindowsEx flags=5 reason=0", "winapi: ExitWindowsEx flags=5 reason=0" }, calls.Where((line, i) => i != 1));

@@ -31,7 +31,7 @@ namespace Torlevel.Gozcu.DataLayer
             mParameters.Add(parameter);
         }
 
-        public void addParameters(string name, System.Data.DbType type, int size, System.Data.ParameterDirection direction, byte precision, byte scale, System.Data.DataRowVersion rowVersion, object vlue)
+        public void addParameters(string name, System.Data.DbType type, int size, System.Data.ParameterDirection direction, byte precision, byte scale, System.Data.DataRowVersion rowVersion, object value)
         {
             OleDbParameter oParam = new OleDbParameter();
 
@@ -45,26 +45,26 @@ namespace Torlevel.Gozcu.DataLayer
             oParam.Scale = scale;
             oParam.SourceColumn = name;
             oParam.SourceVersion = rowVersion;
-            oParam.Value = vlue;
+            oParam.Value = value;
             mParameters.Add(oParam);
         }
 
-        public void addParameters(string name, System.Data.DbType type, int size, object vlue)
+        public void addParameters(string name, System.Data.DbType type, int size, object value)
         {
             OleDbParameter oParam = new OleDbParameter();
 
             oParam.ParameterName = "@" + name;
             oParam.DbType = type;
             oParam.Size = size;
-            oParam.Value = vlue;
+            oParam.Value = value;
            mParameters.Add(oParam);
         }
 
-        public void addParameters(string name, object vlue)
+        public void addParameters(string name, object value)
         {
             // OLE DB binds parameters by position, so they must be added in the order their
             // placeholders appear in the SQL.
-            OleDbParameter oParam = new OleDbParameter(name, vlue);
+            OleDbParameter oParam = new OleDbParameter(name, value);
             mParameters.Add(oParam);
         }
 

@@ -196,7 +196,7 @@ namespace Torlevel.Gozcu
             }
         }
 
-		public static void ChangeBOHPolicy(bool disable)
+		public static void ChangeBHOPolicy(bool disable)
 		{
 			try
 			{

@@ -14,7 +14,7 @@ namespace Torlevel.Gozcu
 		/// <summary>
 		/// Holds the entry for whichever list m_InputType selects, not only keywords.
 		/// </summary>
-		private System.Windows.Forms.TextBox txtBlakListKeyword;
+		private System.Windows.Forms.TextBox txtBlackListKeyword;
 		private System.Windows.Forms.Label lblKelime;
 		private DotNetSkin.SkinControls.SkinButton btnClose;
 		private DotNetSkin.SkinControls.SkinButton btnAdd;
@@ -38,20 +38,20 @@ namespace Torlevel.Gozcu
 		/// </summary>
 		private void InitializeComponent()
 		{
-			this.txtBlakListKeyword = new System.Windows.Forms.TextBox();
+			this.txtBlackListKeyword = new System.Windows.Forms.TextBox();
 			this.lblKelime = new System.Windows.Forms.Label();
 			this.btnAdd = new DotNetSkin.SkinControls.SkinButton();
 			this.btnClose = new DotNetSkin.SkinControls.SkinButton();
 			this.SuspendLayout();
 			// 
-			// txtBlakListKeyword
+			// txtBlackListKeyword
 			// 
-			this.txtBlakListKeyword.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(162)));
-			this.txtBlakListKeyword.Location = new System.Drawing.Point(24, 32);
-			this.txtBlakListKeyword.Name = "txtBlakListKeyword";
-			this.txtBlakListKeyword.Size = new System.Drawing.Size(232, 21);
-			this.txtBlakListKeyword.TabIndex = 0;
-			this.txtBlakListKeyword.Text = "";
+			this.txtBlackListKeyword.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(162)));
+			this.txtBlackListKeyword.Location = new System.Drawing.Point(24, 32);
+			this.txtBlackListKeyword.Name = "txtBlackListKeyword";
+			this.txtBlackListKeyword.Size = new System.Drawing.Size(232, 21);
+			this.txtBlackListKeyword.TabIndex = 0;
+			this.txtBlackListKeyword.Text = "";
 			// 
 			// lblKelime
 			// 
@@ -69,7 +69,7 @@ namespace Torlevel.Gozcu
 			this.btnAdd.Size = new System.Drawing.Size(80, 32);
 			this.btnAdd.TabIndex = 4;
 			this.btnAdd.Text = "Add";
-			this.btnAdd.Click += new System.EventHandler(this.btnOK_Click);
+			this.btnAdd.Click += new System.EventHandler(this.btnAdd_Click);
 			// 
 			// btnClose
 			// 
@@ -92,7 +92,7 @@ namespace Torlevel.Gozcu
 			this.Controls.Add(this.btnClose);
 			this.Controls.Add(this.btnAdd);
 			this.Controls.Add(this.lblKelime);
-			this.Controls.Add(this.txtBlakListKeyword);
+			this.Controls.Add(this.txtBlackListKeyword);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
@@ -106,13 +106,13 @@ namespace Torlevel.Gozcu
 		}
 		#endregion
 
-		#region Private Variabes
+		#region Private Variables
 		/// <summary>
 		/// Chooses both the label text on load and which event fires on Add; fixed at construction.
 		/// </summary>
 		private InputType m_InputType;
 		/// <summary>
-		/// Events are backed by explicit delegate fields so btnOK_Click can invoke them directly.
+		/// Events are backed by explicit delegate fields so btnAdd_Click can invoke them directly.
 		/// </summary>
 		protected RestrictedSitesAddedEvent _RestrictedSitesAdded;
 		protected AllowedSitesAddedEvent _AllowedSitesAdded;
@@ -169,10 +169,10 @@ namespace Torlevel.Gozcu
 		public delegate void KeywordAddedEvent(string keyword);
 		#endregion
 		#region EventHandler Methods
-		private void btnOK_Click(object sender, System.EventArgs e)
+		private void btnAdd_Click(object sender, System.EventArgs e)
 		{
 			// Only an exact empty string is rejected; whitespace-only input passes through.
-			if(txtBlakListKeyword.Text != String.Empty)
+			if(txtBlackListKeyword.Text != String.Empty)
 			{
 				switch (this.m_InputType)
 				{
@@ -180,17 +180,17 @@ namespace Torlevel.Gozcu
 					{
 						// Invoked without a null check: if no handler is subscribed for the chosen
 						// type, this throws NullReferenceException and the form stays open.
-						this._KeywordAdded(this.txtBlakListKeyword.Text);
+						this._KeywordAdded(this.txtBlackListKeyword.Text);
 						break;
 					}
 					case InputType.AllowedSites:
 					{
-						this._AllowedSitesAdded(this.txtBlakListKeyword.Text);
+						this._AllowedSitesAdded(this.txtBlackListKeyword.Text);
 						break;
 					}
 					case InputType.RestrictedSites:
 					{
-						this._RestrictedSitesAdded(this.txtBlakListKeyword.Text);
+						this._RestrictedSitesAdded(this.txtBlackListKeyword.Text);
 						break;
 					}
 					default:

@@ -252,7 +252,7 @@ namespace Torlevel.Gozcu
             this.btnAddRestrictedKeywords.Size = new System.Drawing.Size(75, 32);
             this.btnAddRestrictedKeywords.TabIndex = 11;
             this.btnAddRestrictedKeywords.Text = "Add";
-            this.btnAddRestrictedKeywords.Click += new System.EventHandler(this.btnRestrictedKeywords_Click);
+            this.btnAddRestrictedKeywords.Click += new System.EventHandler(this.btnAddRestrictedKeywords_Click);
             // 
             // label5
             // 
@@ -669,9 +669,9 @@ namespace Torlevel.Gozcu
                     string key = keyNode.InnerText;
                     if (!ContainsChild(xmlDoc.DocumentElement, "Keyword", key))
                     {
-                        XmlNode newSite = xmlDoc.CreateElement("Keyword");
-                        newSite.InnerText = key;
-                        xmlDoc.DocumentElement.AppendChild(newSite);
+                        XmlNode newKeyword = xmlDoc.CreateElement("Keyword");
+                        newKeyword.InnerText = key;
+                        xmlDoc.DocumentElement.AppendChild(newKeyword);
                     }
                 }
                 Configuration.SaveConfigurationXmlDocument(ConfigurationFile.ForbiddenWords, xmlDoc);
@@ -704,7 +704,7 @@ namespace Torlevel.Gozcu
 		}
 
 		#region Event Handlers
-		private void btnRestrictedKeywords_Click(object sender, System.EventArgs e) 
+		private void btnAddRestrictedKeywords_Click(object sender, System.EventArgs e) 
 		{
 			// ShowDialog blocks, so the KeywordAdded handler runs while the dialog is still open,
 			// once for each word the dialog raises.
@@ -770,11 +770,11 @@ namespace Torlevel.Gozcu
 			if (lstAllowedSites.SelectedIndex > -1)
 			{
 				if(MessageBox.Show(Resource.Get("Message.ConfirmAllowedWebSiteRemove"), Resource.MessageBoxTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No) return;
-				ArrayList words = new ArrayList();
+				ArrayList sites = new ArrayList();
 				
 				for(int i = 0; i < lstAllowedSites.SelectedItems.Count; i ++)
 				{
-					words.Add(lstAllowedSites.SelectedItems[i].ToString()); 
+					sites.Add(lstAllowedSites.SelectedItems[i].ToString()); 
 				}
 
                 XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.AllowedSites);
@@ -782,10 +782,10 @@ namespace Torlevel.Gozcu
 				// Walked from the end, so removing a node leaves the ones still to visit in place.
 				for(int i = XMLEnabledUrlList.Count - 1; i >= 0; i--)
 				{
-					XmlNode WebBlackListKeyword = XMLEnabledUrlList[i];
-					if(words.Contains(WebBlackListKeyword.InnerText))
+					XmlNode UrlName = XMLEnabledUrlList[i];
+					if(sites.Contains(UrlName.InnerText))
 					{
-						xmlDoc.DocumentElement.RemoveChild(WebBlackListKeyword);
+						xmlDoc.DocumentElement.RemoveChild(UrlName);
 					}
 				}
                 Configuration.SaveConfigurationXmlDocument(ConfigurationFile.AllowedSites, xmlDoc);           
@@ -814,11 +814,11 @@ namespace Torlevel.Gozcu
 			if (lstRestrictedSites.SelectedIndex > -1)
 			{
 				if(MessageBox.Show(Resource.Get("Message.ConfirmForbiddenWebSiteRemove"), Resource.MessageBoxTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No) return;
-				ArrayList words = new ArrayList();
+				ArrayList sites = new ArrayList();
 				
 				for(int i = 0; i < lstRestrictedSites.SelectedItems.Count; i ++)
 				{
-					words.Add(lstRestrictedSites.SelectedItems[i].ToString()); 
+					sites.Add(lstRestrictedSites.SelectedItems[i].ToString()); 
 				}
 
                 XmlDocument xmlDoc = Configuration.LoadConfigurationXmlDocument(ConfigurationFile.ForbiddenSites);
@@ -826,10 +826,10 @@ namespace Torlevel.Gozcu
 				// Walked from the end, so removing a node leaves the ones still to visit in place.
 				for(int i = XMLUrlList.Count - 1; i >= 0; i--)
 				{
-					XmlNode WebBlackListKeyword = XMLUrlList[i];
-					if(words.Contains(WebBlackListKeyword.InnerText))
+					XmlNode UrlName = XMLUrlList[i];
+					if(sites.Contains(UrlName.InnerText))
 					{
-						xmlDoc.DocumentElement.RemoveChild(WebBlackListKeyword);
+						xmlDoc.DocumentElement.RemoveChild(UrlName);
 					}
 				}
                 Configuration.SaveConfigurationXmlDocument(ConfigurationFile.ForbiddenSites, xmlDoc);           

@@ -307,10 +307,10 @@ namespace Torlevel.Gozcu
 			BindLogTypesCombo();
 			BindLogDateFiltersCombo();
 			this.FillListView();
-			this.SetBaloonToolTips();
+			this.SetBalloonToolTips();
 		}
 
-		private void SetBaloonToolTips()
+		private void SetBalloonToolTips()
 		{
 			this.balloonToolTip1.SetBalloonText(this.btnAddLogToAllowedList, Resource.Get("ToolTip.AddLogToAllowedList"));
 			this.balloonToolTip1.SetBalloonText(this.btnAddLogToForbiddenList, Resource.Get("ToolTip.AddLogToForbiddenList"));

@@ -167,25 +167,25 @@ namespace Torlevel.Gozcu
 			// 
 			this.mnuShowApplication.Index = 0;
 			this.mnuShowApplication.Text = "Display Application";
-			this.mnuShowApplication.Click += new System.EventHandler(this.mnShowApplication_Click);
+			this.mnuShowApplication.Click += new System.EventHandler(this.mnuShowApplication_Click);
 			// 
 			// mnuChangePassword
 			// 
 			this.mnuChangePassword.Index = 1;
 			this.mnuChangePassword.Text = "Change Password";
-			this.mnuChangePassword.Click += new System.EventHandler(this.mnChangePassword_Click);
+			this.mnuChangePassword.Click += new System.EventHandler(this.mnuChangePassword_Click);
 			// 
 			// mnuExit
 			// 
 			this.mnuExit.Index = 2;
 			this.mnuExit.Text = "Exit";
-			this.mnuExit.Click += new System.EventHandler(this.mnExit_Click);
+			this.mnuExit.Click += new System.EventHandler(this.mnuExit_Click);
 			// 
 			// timerPC
 			// 
 			this.timerPC.Enabled = true;
 			this.timerPC.Interval = 300000;
-			this.timerPC.Tick += new System.EventHandler(this.timer1_Tick);
+			this.timerPC.Tick += new System.EventHandler(this.timerPC_Tick);
 			// 
 			// fileSystemWatcher
 			// 
@@ -334,7 +334,7 @@ namespace Torlevel.Gozcu
 			InitializeComponent();
 			Helper.ShowHideTaskManager(true);
 			Helper.ControlProgramPath();
-			Helper.ChangeBOHPolicy(true);
+			Helper.ChangeBHOPolicy(true);
 			if (!Helper.IsComputerAccessAllowedNow())
 			{
 				//shutdown immediately
@@ -346,7 +346,7 @@ namespace Torlevel.Gozcu
 			notifyIconControl.Visible = false;
 		}
 
-		private void mnChangePassword_Click(object sender, EventArgs e)
+		private void mnuChangePassword_Click(object sender, EventArgs e)
 		{
 			ChangePassword psManager=new ChangePassword();
 			psManager.ShowDialog();
@@ -357,7 +357,7 @@ namespace Torlevel.Gozcu
 			this.Hide();
 			MainForm.Hide();
 		}
-		private void mnShowApplication_Click(object sender, EventArgs e)
+		private void mnuShowApplication_Click(object sender, EventArgs e)
 		{
 			runMode=RunMode.Running;
 			passwordMode=PasswordMode.OpenForm;
@@ -396,15 +396,15 @@ namespace Torlevel.Gozcu
 		}
 		protected override void WndProc(ref System.Windows.Forms.Message m)
 		{
-			int SE_QUERYENDSESSION = 0x0011;
-			if (m.Msg == SE_QUERYENDSESSION)
+			int WM_QUERYENDSESSION = 0x0011;
+			if (m.Msg == WM_QUERYENDSESSION)
 			{
 				this.isSystemShuttingDown = true;
 			} 
 			base.WndProc(ref m);
 		}
 
-		private void mnExit_Click(object sender, EventArgs e)
+		private void mnuExit_Click(object sender, EventArgs e)
 		{
 			runMode=RunMode.Running;
 			passwordMode=PasswordMode.CloseForm;
@@ -420,7 +420,7 @@ namespace Torlevel.Gozcu
 		}
 
 		
-		private void timer1_Tick(object sender, System.EventArgs e)
+		private void timerPC_Tick(object sender, System.EventArgs e)
 		{
 			if (Torlevel.Gozcu.Common.Configuration.GetParameterValue("GozcuAktif")=="False") return;
 			//if main window is being displayed, computer access check should not be performed
@@ -496,7 +496,7 @@ namespace Torlevel.Gozcu
 							{
 								//close 
 								Helper.ShowHideTaskManager(false);
-								Helper.ChangeBOHPolicy(false);
+								Helper.ChangeBHOPolicy(false);
 								notifyIconControl.Visible=false;
 								// Application.Exit asks every form to close; both forms refuse unless the
 								// session ends, so the main form goes first and this one lets itself close.

@@ -102,7 +102,7 @@ namespace Torlevel.Gozcu
 			this.btnRefresh.Size = new System.Drawing.Size(96, 32);
 			this.btnRefresh.TabIndex = 1;
 			this.btnRefresh.Text = "Refresh";
-			this.btnRefresh.Click += new System.EventHandler(this.btnSearch_Click);
+			this.btnRefresh.Click += new System.EventHandler(this.btnRefresh_Click);
 			// 
 			// treeView1
 			// 
@@ -177,22 +177,22 @@ namespace Torlevel.Gozcu
 
 		public void Localize()
 		{
-			this.SetBaloonToolTips();
+			this.SetBalloonToolTips();
 			Localization.Localize(this);
 		}
 
-		private void SetBaloonToolTips()
+		private void SetBalloonToolTips()
 		{
 			balloonToolTip1.SetBalloonText(treeView1,Resource.Get("ToolTip.ForbiddenApplicationList"));
 		}
 
 		private void FillTable()
 		{
-			DbManager sqle = new DbManager();
-			sqle.SetupConnection(Configuration.ConfigPath);
+			DbManager db = new DbManager();
+			db.SetupConnection(Configuration.ConfigPath);
 			// This replaces RestrictedPrograms with a fresh copy of all restricted paths, which
 			// SetSelected matches on PATH.
-			RestrictedPrograms = sqle.ExecuteDataSet("select * from TBL_RESTRICTEDPROGRAMS").Tables[0];
+			RestrictedPrograms = db.ExecuteDataSet("select * from TBL_RESTRICTEDPROGRAMS").Tables[0];
 		}
 		private void SelectPrograms()
 		{
@@ -359,17 +359,17 @@ namespace Torlevel.Gozcu
 
 		private void ControlCheckedApplications(TreeNode parentNode)
 		{
-			DbManager sqle = new DbManager();
+			DbManager db = new DbManager();
 			for(int i=0;i<parentNode.Nodes.Count;i++)
 			{
 				if(parentNode.Nodes[i].Checked && parentNode.Nodes[i].Tag != null && !parentNode.Nodes[i].Tag.Equals(string.Empty))
 				{
 					string targetPath = parentNode.Nodes[i].Tag.ToString();
-					sqle.SetupConnection(Configuration.ConfigPath);
+					db.SetupConnection(Configuration.ConfigPath);
 					FileInfo fi = new FileInfo(targetPath);
 					// The path is stored as the node holds it, so that SetSelected finds it again.
-					sqle.addParameters("PATH",targetPath);
-					sqle.ExecuteNonQuery("insert into TBL_RESTRICTEDPROGRAMS (PATH) VALUES(?)");
+					db.addParameters("PATH",targetPath);
+					db.ExecuteNonQuery("insert into TBL_RESTRICTEDPROGRAMS (PATH) VALUES(?)");
 
 					string fileName = fi.Name;
 					// GetProcessesByName expects the name without its extension, e.g.
@@ -399,7 +399,7 @@ namespace Torlevel.Gozcu
 		private void FileAndDirSearch(string sDir,TreeNode parentNode)
 		{
 			string strFileName = string.Empty;
-			string strleFileName = string.Empty;
+			string strShortcutName = string.Empty;
 			foreach (string strFile in Directory.GetFiles(sDir,"*.*"))
 			{
 				// Only files whose last three characters are "lnk" are listed. Anything whose path
@@ -413,8 +413,8 @@ namespace Torlevel.Gozcu
 						strFileName = Path.GetFileName(strFile);
 						// This drops ".lnk" (four characters), e.g. "Notepad.lnk" becomes
 						// "Notepad".
-						strleFileName = strFileName.Substring(0,strFileName.Length-4);
-						TreeNode tn =new TreeNode(strleFileName);
+						strShortcutName = strFileName.Substring(0,strFileName.Length-4);
+						TreeNode tn =new TreeNode(strShortcutName);
 						tn.Tag = target.TargetPath;
 						tn.ImageIndex = target.ImageIndex;
 						tn.SelectedImageIndex = tn.ImageIndex;
@@ -432,7 +432,7 @@ namespace Torlevel.Gozcu
 			{
 				string strDirectory = string.Empty;
 				string strFileName = string.Empty;
-				string strleFileName= string.Empty;
+				string strShortcutName= string.Empty;
 				TreeNode TargetNode = null;
                 
 				foreach (string strDir in Directory.GetDirectories(sDir))
@@ -467,14 +467,14 @@ namespace Torlevel.Gozcu
 								if(target.TargetPath.IndexOf("explorer.exe")<=-1)
 								{
 									strFileName = Path.GetFileName(strFile);
-									strleFileName = strFileName.Substring(0,strFileName.Length-4);
+									strShortcutName = strFileName.Substring(0,strFileName.Length-4);
 
 									// A shortcut with the same name in both places reuses one
 									// node, and the later target overwrites the earlier Tag.
 									TreeNode tnChild = null;
 									foreach(TreeNode child in TargetNode.Nodes)
 									{
-										if(child.Text.Equals(strleFileName))
+										if(child.Text.Equals(strShortcutName))
 										{
 											tnChild = child;
 											break;
@@ -482,7 +482,7 @@ namespace Torlevel.Gozcu
 									}
 									if(tnChild==null)
 									{
-										tnChild = new TreeNode(strleFileName);
+										tnChild = new TreeNode(strShortcutName);
 										TargetNode.Nodes.Add(tnChild);
 									}
 									tnChild.Tag = target.TargetPath;
@@ -504,7 +504,7 @@ namespace Torlevel.Gozcu
 			catch{}
 		}
 
-		private void btnSearch_Click(object sender, System.EventArgs e)
+		private void btnRefresh_Click(object sender, System.EventArgs e)
 		{
 			isEventEnabled = false;
 			treeView1.Nodes.Clear();
@@ -516,11 +516,11 @@ namespace Torlevel.Gozcu
 		{
 			try 
 			{
-				DbManager sqle = new DbManager();
-				sqle.SetupConnection(Configuration.ConfigPath);
+				DbManager db = new DbManager();
+				db.SetupConnection(Configuration.ConfigPath);
 				// Every row is deleted before the checked nodes are inserted again, so unchecked
 				// programs drop out of the table.
-				sqle.ExecuteNonQuery("delete from TBL_RESTRICTEDPROGRAMS");
+				db.ExecuteNonQuery("delete from TBL_RESTRICTEDPROGRAMS");
 				ControlCheckedApplications(treeView1.Nodes[0]);
 				FillTable();
 				System.Windows.Forms.MessageBox.Show(Resource.Get("Message.ForbiddenApplicationsListSaved"),Resource.MessageBoxTitle,System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Information);
@@ -557,11 +557,11 @@ namespace Torlevel.Gozcu
 				// This re-enables check handling after SetAllChildStatus turned it off to stop a
 				// cascade of AfterCheck calls.
 				isEventEnabled = true;
-				DbManager sqle = new DbManager();
-				sqle.SetupConnection(Configuration.ConfigPath);
+				DbManager db = new DbManager();
+				db.SetupConnection(Configuration.ConfigPath);
 				// The table is emptied and refilled from every checked node, so after each change
 				// it mirrors the whole tree.
-				sqle.ExecuteNonQuery("delete from TBL_RESTRICTEDPROGRAMS");
+				db.ExecuteNonQuery("delete from TBL_RESTRICTEDPROGRAMS");
 				ControlCheckedApplications(treeView1.Nodes[0]);
 				FillTable();
 			}
@@ -577,11 +577,11 @@ namespace Torlevel.Gozcu
 			}
 			try
 			{
-				DbManager sqle = new DbManager();
-				sqle.SetupConnection(Configuration.ConfigPath);
-				sqle.addParameters("@NEWPATH",e.FullPath);
-				sqle.addParameters("@OLDPATH",e.OldFullPath);
-				sqle.ExecuteNonQuery("update TBL_RESTRICTEDPROGRAMS set PATH=@NEWPATH where PATH=@OLDPATH");
+				DbManager db = new DbManager();
+				db.SetupConnection(Configuration.ConfigPath);
+				db.addParameters("@NEWPATH",e.FullPath);
+				db.addParameters("@OLDPATH",e.OldFullPath);
+				db.ExecuteNonQuery("update TBL_RESTRICTEDPROGRAMS set PATH=@NEWPATH where PATH=@OLDPATH");
 				this.RestrictedPrograms.Clear();
 				FillTable();
 			}

@@ -42,7 +42,7 @@ namespace Torlevel.Gozcu {
     /// </summary>
     public void Localize() {
       // Both grids are reloaded after localizing because the day names in the first column come
-      // from the configured locale, and UpdataDatabase matches rows by those same names.
+      // from the configured locale, and UpdateDatabase matches rows by those same names.
       Localization.Localize(this);
       LoadInternetSettings();
       LoadPCSettings();
@@ -416,9 +416,9 @@ namespace Torlevel.Gozcu {
               // insert back into the grid's table (grid column n shows data column n + 1)
               ((DataTable)grdPC.DataSource).Rows[hit.Row][hit.Column + 1] = value;				
               grdPC.Invalidate();
-              // UpdataDatabase reads the grid's CurrentCell rather than the hit position, so it
+              // UpdateDatabase reads the grid's CurrentCell rather than the hit position, so it
               // relies on the click having made this cell current.
-              this.UpdataDatabase(true,newValue);	
+              this.UpdateDatabase(true,newValue);	
             }
           }
           else {
@@ -427,7 +427,7 @@ namespace Torlevel.Gozcu {
             // insert back into the grid's table
             ((DataTable)grdPC.DataSource).Rows[hit.Row][hit.Column + 1] = value;				
             grdPC.Invalidate();
-            this.UpdataDatabase(true,newValue);	
+            this.UpdateDatabase(true,newValue);	
           }
         }
       }				
@@ -438,7 +438,7 @@ namespace Torlevel.Gozcu {
     /// </summary>
     /// <param name="isPc">True if it is the PC grid, false if it is the internet grid</param>
     /// <param name="changedValue">The changed bit</param>
-    private void UpdataDatabase(bool isPc,string changedValue) {
+    private void UpdateDatabase(bool isPc,string changedValue) {
       CultureInfo cu = new CultureInfo(Configuration.GetLocale());
       string dayName = string.Empty;
       string propertyName = string.Empty;
@@ -491,20 +491,20 @@ namespace Torlevel.Gozcu {
       dbManager.SetupConnection(Configuration.ConfigPath);
       // The stored pair is read fresh from the database so the half owned by the other grid is
       // written back unchanged.
-      string hex = (dbManager.ExecuteScalar("select [" + propertyName + "] from " + tableName)).ToString();
+      string storedValue = (dbManager.ExecuteScalar("select [" + propertyName + "] from " + tableName)).ToString();
       if (isPc) {
         // PC change: keeps the stored internet bit. Stored "1,0" with a new value of "1" gives
         // "1,1".
-        hex = hex[0].ToString() + "," + changedValue;
+        storedValue = storedValue[0].ToString() + "," + changedValue;
       }
       else {
         // Internet change: keeps the stored PC bit at index 2. Stored "1,0" with a new value of
         // "0" gives "0,0".
-        hex = changedValue + "," + hex[2];
+        storedValue = changedValue + "," + storedValue[2];
       }
       dbManager.SetupConnection(Configuration.ConfigPath);
       // The update has no row filter, so it rewrites the column in every row of that day table.
-      dbManager.ExecuteNonQuery("update " + tableName + " set ["+ propertyName + "] ='" + hex + "'");				
+      dbManager.ExecuteNonQuery("update " + tableName + " set ["+ propertyName + "] ='" + storedValue + "'");				
     }
 
     private void TimeLimits_Load(object sender, System.EventArgs e) {
@@ -530,7 +530,7 @@ namespace Torlevel.Gozcu {
           grdInternet.Invalidate();
           // Internet changes are saved without confirmation, since AreYouSure checks only the PC
           // grid.
-          this.UpdataDatabase(false,newValue);	
+          this.UpdateDatabase(false,newValue);	
         }					
       }				
     }

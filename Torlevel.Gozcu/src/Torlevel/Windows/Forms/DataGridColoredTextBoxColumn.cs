@@ -61,16 +61,16 @@ namespace Torlevel.Windows.Forms
                     // A comma marks a scheduled cell. Index 0 holds the internet flag and index 2
                     // the computer flag. The table style names the grid ("Internet" or "PC"), so
                     // for "1,0" a cell of the Internet grid paints red and one of the PC grid green.
-                    bool isDelayActive = ((string)val).IndexOf(",") > -1;
-                    if (isDelayActive == true)
+                    bool isScheduledCell = ((string)val).IndexOf(",") > -1;
+                    if (isScheduledCell == true)
                     {
-                        bool isColumnStyleInternetColumn =
+                        bool isInternetGrid =
                           this.DataGridTableStyle.MappingName == "Internet";
-                        char isAccessActive = isColumnStyleInternetColumn ?
+                        char accessFlag = isInternetGrid ?
                           ((string)val)[0] : ((string)val)[2];
 
                         LinearGradientBrush lgBrush = null;
-                        if (isAccessActive == '1')
+                        if (accessFlag == '1')
                         {
                             lgBrush =
                               new LinearGradientBrush(
