@@ -122,8 +122,7 @@ namespace Torlevel.Gozcu.Common
                 default:
                     break;
             }
-            string filePath=Path.Combine(ConfigPath,fileName);
-            return filePath;
+            return Path.Combine(ConfigPath,fileName);
 
         }
 

@@ -15,8 +15,7 @@ namespace Torlevel.Gozcu.Common
 
         public static string Get(string resourceKey,CultureInfo culture)
         {
-            string value = manager.GetString(resourceKey, culture);
-            return value;
+            return manager.GetString(resourceKey, culture);
         }
 
         public static string Get(string resourceKey)
@@ -24,8 +23,7 @@ namespace Torlevel.Gozcu.Common
             string locale = Configuration.GetLocale();
             CultureInfo culture = new CultureInfo(locale);
 
-            string value = Get(resourceKey, culture);
-            return value;
+            return Get(resourceKey, culture);
         }
 
         public static string[] DayNames
@@ -45,7 +43,7 @@ namespace Torlevel.Gozcu.Common
                     key.Close();
                 }
                 CultureInfo currentCultureInfo = new CultureInfo(localeSetting);
-                return (currentCultureInfo.DateTimeFormat.DayNames);
+                return currentCultureInfo.DateTimeFormat.DayNames;
             }
         }
 

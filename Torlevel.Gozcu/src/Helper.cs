@@ -309,11 +309,10 @@ namespace Torlevel.Gozcu
                     internetExplorerControlPanelKey.SetValue("HomePage", 0);
                 }
 
-                IntPtr WND = new IntPtr(0);
                 IntPtr HWND_BROADCAST = new IntPtr(0xffff);
                 // Broadcasts WM_SETTINGCHANGE to all top-level windows so they reread the changed
                 // policies.
-                SendMessage(HWND_BROADCAST, 0x1A, 0, WND);
+                SendMessage(HWND_BROADCAST, WM_WININICHANGE, 0, IntPtr.Zero);
             }
             catch
             {
@@ -390,11 +389,8 @@ namespace Torlevel.Gozcu
 
         public static string GetColumnNameForHourOfDay()
         {
-            DateTime now = DateTime.Now;
             // Two-digit 24-hour format, "00" to "23": 09:05 gives "09" and 21:40 gives "21".
-            string columnName =
-                now.ToString("HH");
-            return columnName;
+            return DateTime.Now.ToString("HH");
 
         }
            

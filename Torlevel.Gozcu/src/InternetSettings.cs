@@ -450,7 +450,7 @@ namespace Torlevel.Gozcu
         /// The Apply button's image doubles as the unsaved-changes flag: any image means there are
         /// changes not yet applied, null means there are none.
         /// </summary>
-        public bool IsSettingsDirty { get { if (btnApplyChanges.Image == null) return false; else          return true; } }
+        public bool IsSettingsDirty { get { return btnApplyChanges.Image != null; } }
 
         public void Localize()
         {

@@ -65,7 +65,7 @@ namespace Torlevel.Gozcu
 
 			public DateTime ToDateTime()
 			{
-				return new DateTime((int)wYear, (int)wMonth, (int)wDay, (int)wHour, (int)wMinute, (int)wSecond, (int)wMilliseconds); 
+				return new DateTime(wYear, wMonth, wDay, wHour, wMinute, wSecond, wMilliseconds); 
 			}
 
 			public static DateTime ToDateTime(SYSTEMTIME time)
@@ -290,7 +290,7 @@ namespace Torlevel.Gozcu
 				{
 					updater=ApplicationUpdaterManager.GetUpdater();
 				}
-				return (updater);
+				return updater;
 			}
 		}
 		/// <summary>

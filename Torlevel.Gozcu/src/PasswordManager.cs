@@ -26,11 +26,11 @@ namespace Torlevel.Gozcu
 		{
 			add
 			{
-				this._NewPasswordCreated = (NewPasswordCreatedEvent)System.Delegate.Combine(this._NewPasswordCreated, value);
+				this._NewPasswordCreated += value;
 			}
 			remove
 			{
-				this._NewPasswordCreated = (NewPasswordCreatedEvent)System.Delegate.Remove(this._NewPasswordCreated, value);
+				this._NewPasswordCreated -= value;
 			}
 		}
 		protected NewPasswordCreatedEvent _NewPasswordCreated;

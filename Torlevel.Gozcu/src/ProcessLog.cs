@@ -32,10 +32,6 @@ namespace Torlevel.Gozcu
             dbManager.addParameters("USERDATETIME", DateTime.Now);
 
             dbManager.ExecuteNonQuery(query);
-
-            dbManager = null;
-
-
         }
     }
 }

@@ -204,7 +204,7 @@ namespace Torlevel.Gozcu
 			}
 			this.fileWatchers.Clear();
 			// Nodes[0] is always the "All Programs" root built in SetStartupParameters.
-			SetSelected((TreeNode)treeView1.Nodes[0]);
+			SetSelected(treeView1.Nodes[0]);
 		}
 
 		private ShortcutInfo GetShortcutInfo(string file)
@@ -279,9 +279,7 @@ namespace Torlevel.Gozcu
 				imageIndex = -1;
 			}
 			
-			ShortcutInfo si = new ShortcutInfo(name,imageIndex);
-
-			return si;
+			return new ShortcutInfo(name,imageIndex);
 		}
 
 		private void SetSelected(TreeNode parentNode)

@@ -302,21 +302,21 @@ namespace Torlevel.Gozcu
 		public void SetCheckBoxes()
 		{
 			chkTimeSync.Checked =
-				(Common.Configuration.GetParameterValue("TimeSync") == "True" ? true : false);
+				(Common.Configuration.GetParameterValue("TimeSync") == "True");
 
 			chkFindEnabled.Checked =
-				(Common.Configuration.GetParameterValue("FindEnabled") == "True" ? true : false);
+				(Common.Configuration.GetParameterValue("FindEnabled") == "True");
 			// Setting Checked raises CheckedChanged only when the value changes, so the handler is
 			// also called directly to reapply the registry value when it does not change. A
 			// changed box runs the handler twice.
 			chkFindEnabled_CheckedChanged(null, EventArgs.Empty);
 
 			chkRunEnabled.Checked =
-				(Common.Configuration.GetParameterValue("RunEnabled") == "True" ? true : false);
+				(Common.Configuration.GetParameterValue("RunEnabled") == "True");
 			chkRunEnabled_CheckedChanged(null, EventArgs.Empty);
 
 			chkShowDrives.Checked =
-				(Common.Configuration.GetParameterValue("ShowDrives") == "True" ? true : false);
+				(Common.Configuration.GetParameterValue("ShowDrives") == "True");
 			chkShowDrives_CheckedChanged(null, EventArgs.Empty);
 		}
 
@@ -341,11 +341,11 @@ namespace Torlevel.Gozcu
 				RegistryKey rp = Registry.CurrentUser.CreateSubKey(registryPath);
 				if (valueChecked == true)
 				{
-					rp.SetValue(key, (int)0);  // kaldirir
+					rp.SetValue(key, 0);  // kaldirir
 				}
 				else
 				{
-					rp.SetValue(key, (int)1);  // ekler
+					rp.SetValue(key, 1);  // ekler
 				}
 				rp.Close();
 
@@ -396,13 +396,13 @@ namespace Torlevel.Gozcu
 				RegistryKey rp = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer");
 				if (chkShowDrives.Checked == true)
 				{
-					rp.SetValue("NoDrives", (int)0);	// kaldirir
+					rp.SetValue("NoDrives", 0);	// kaldirir
 				}
 				else
 				{
 					// This is a fixed mask written as is, rather than the 1 that SetRegistryValue
 					// uses.
-					rp.SetValue("NoDrives", (int)67108863);	// ekler
+					rp.SetValue("NoDrives", 67108863);	// ekler
 				}
 				rp.Close();
 

@@ -389,8 +389,7 @@ namespace Torlevel.Gozcu {
       // Uses the same locale as the grid rows, so the result compares directly with the stored day
       // names.
       CultureInfo cu = new CultureInfo(Configuration.GetLocale());
-      string todayName = cu.DateTimeFormat.GetDayName(DateTime.Now.DayOfWeek);
-      return todayName;
+      return cu.DateTimeFormat.GetDayName(DateTime.Now.DayOfWeek);
     }
 
     /// <summary>

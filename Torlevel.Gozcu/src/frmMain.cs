@@ -506,7 +506,7 @@ namespace Torlevel.Gozcu
 		/// </summary>
 		private void ApplicationStarted(object sender, StartedEventArgs e)
 		{
-			if ((string)Configuration.GetParameterValue("GozcuAktif") == "False")
+			if (Configuration.GetParameterValue("GozcuAktif") == "False")
 			{
 				return;
 			}
@@ -761,7 +761,7 @@ namespace Torlevel.Gozcu
 		/// </summary>
 		private void btnParentControlActive_Click(object sender, System.EventArgs e)
 		{
-			bool b_isactive = (Configuration.GetParameterValue("GozcuAktif") == "True") ? true : false;
+			bool b_isactive = (Configuration.GetParameterValue("GozcuAktif") == "True");
 			if (b_isactive)
 			{
 				// Task Manager is made available again when protection turns off, and hidden when

@@ -321,8 +321,8 @@ namespace Torlevel.Gozcu
 			}
 			// Percentages use integer division: 512 of 2048 bytes gives 512*100/2048 = 25. A total
 			// of zero would throw DivideByZeroException.
-			int progressBytes = (int)(((BaseDownloadProgressEventArgs)e).BytesTransferred*100/((BaseDownloadProgressEventArgs)e).BytesTotal);
-			int progressFiles = ((BaseDownloadProgressEventArgs)e).FilesTransferred*100/((BaseDownloadProgressEventArgs)e).FilesTotal;
+			int progressBytes = (int)(e.BytesTransferred*100/e.BytesTotal);
+			int progressFiles = e.FilesTransferred*100/e.FilesTotal;
 			pgbDownloadFiles.Value = progressFiles;
 			pgbDownloadBytes.Value = progressBytes;
 		}

@@ -31,7 +31,7 @@ namespace Torlevel.Windows.Forms
 
             // If a cell is currently selected, deselect it.
             if (SelectedRow > -1 &&
-                SelectedRow < ((System.Collections.ICollection)(source.List)).Count + 1)
+                SelectedRow < source.List.Count + 1)
             {
                 this.DataGridTableStyle.DataGrid.UnSelect(SelectedRow);
             }
