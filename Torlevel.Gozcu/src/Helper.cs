@@ -132,8 +132,8 @@ namespace Torlevel.Gozcu
 
             try
             {
-                myWebResp = myHttpWebRequest.GetResponse();//test edilen host'a baðlanabiliyorsak
-                myWebResp.Close();                         //connection açýktýr..
+                myWebResp = myHttpWebRequest.GetResponse();//test edilen host'a bağlanabiliyorsak
+                myWebResp.Close();                         //connection açıktır..
                 myHttpWebRequest = null;
                 return true;
             }

@@ -17,7 +17,7 @@ namespace Torlevel.Gozcu
 		/// Initiates all text object due to resource text file.
 		/// object should be named like resource text file.
 		/// </summary>
-		/// <param name="f">Conttrol which will be localized</param>
+		/// <param name="f">Control which will be localized</param>
 		public static void Localize(System.Windows.Forms.Control f)
 		{
             // Forms look up the key "<Name>FormTitle".

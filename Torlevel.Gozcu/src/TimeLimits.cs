@@ -304,7 +304,7 @@ namespace Torlevel.Gozcu {
     }
 
     /// <summary>
-    /// Laod the PC settings from the database
+    /// Load the PC settings from the database
     /// </summary>
     private void LoadPCSettings() {
       // Same query and layout as the internet grid; only the target grid and table name differ.
@@ -354,7 +354,7 @@ namespace Torlevel.Gozcu {
     }
 
     /// <summary>
-    /// Checks if the change occures within a forbidden timeslot and prompts the user to confirm
+    /// Checks if the change occurs within a forbidden timeslot and prompts the user to confirm
     /// </summary>
     /// <returns>True if the change is allowed, false if denied</returns>
     private bool AreYouSure() {
@@ -374,7 +374,7 @@ namespace Torlevel.Gozcu {
           return false;
         }
         else {
-          // of the user confirms the change
+          // if the user confirms the change
           return true;
         }
       }
@@ -393,7 +393,7 @@ namespace Torlevel.Gozcu {
     }
 
     /// <summary>
-    /// Occures when the user clicks on PC access grid
+    /// Occurs when the user clicks on PC access grid
     /// </summary>
     private void grdPC_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e) {
       Point pt = new System.Drawing.Point(e.X, e.Y);
@@ -511,7 +511,7 @@ namespace Torlevel.Gozcu {
     }
 
     /// <summary>
-    /// Occures when the user clicks on Internet access grid
+    /// Occurs when the user clicks on Internet access grid
     /// </summary>
     private void grdInternet_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e) {
       Point pt = new System.Drawing.Point(e.X, e.Y);
